@@ -1,5 +1,4 @@
 using Lorvolin.Bus.Asx.FW.APLogLib;
-using Lorvolin.Bus.Asx.FW.CgiLib;
 using System;
 using System.Collections.Generic;
 

@@ -1,0 +1,17 @@
+using System;
+using Lorvolin.Bus.Asx.FW.Common;
+
+namespace Example
+{
+    /// <summary>
+    /// The caller's part: runs the library's jobs against the stand-ins and prints what came back.
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            Console.WriteLine("HSMode = " + ConstantManager.Instance.GetAsString("HSMode"));
+            return 0;
+        }
+    }
+}
