@@ -11,6 +11,10 @@ namespace Example
         public static int Main(string[] args)
         {
             Console.WriteLine("HSMode = " + ConstantManager.Instance.GetAsString("HSMode"));
+            CgiExample.Run();
+            VideoExample.Run();
+            EquipmentExample.Run();
+            OperationExample.Run();
             return 0;
         }
     }

@@ -195,7 +195,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 int pos = fileName.LastIndexOf("/") + 1;
                 string downloadFilename = fileName.Substring(pos, fileName.Length - pos);
 
-                paramSaveFileName[i] = path + "\\" + downloadFilename + tmpExt;     // 一時ファイル名で保存（VTM作成で使用しないが、同じファイル名で保存したい時もあるので）
+                paramSaveFileName[i] = path + "/" + downloadFilename + tmpExt;     // 一時ファイル名で保存（VTM作成で使用しないが、同じファイル名で保存したい時もあるので）
                 paramDownloadFileName[i] = fileName;
                 i++;
             }
@@ -333,7 +333,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                         return;
                     }
 
-                    string simpleFileName = saveFileName[i].Substring(saveFileName[i].LastIndexOf("\\") + 1, saveFileName[i].LastIndexOf(".") - (saveFileName[i].LastIndexOf("\\") + 1));
+                    string simpleFileName = saveFileName[i].Substring(saveFileName[i].LastIndexOf("/") + 1, saveFileName[i].LastIndexOf(".") - (saveFileName[i].LastIndexOf("/") + 1));
                     FtpDownloadEvent(new CameraDownloadEventArgs(simpleFileName, CameraDownloadStatus.BeforeDownload, downloadFileName.Length, i + 1));
                     APLog.Print("Common", APLog.LogLevel.Info, "CameraFtpDownloadComponent ダウンロード開始：" + simpleFileName);
 

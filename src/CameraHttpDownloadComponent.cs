@@ -7,7 +7,6 @@ using Lorvolin.Bus.Asx.FW.Equipments;
 using Lorvolin.Bus.Asx.Logic.ASDBRemoteObject;
 using Lorvolin.Bus.Asx.Logic.DataModel.OperationDataModel;
 using Lorvolin.Bus.Asx.Logic.Equipments;
-using Lorvolin.Bus.Asx.Resources.Strings;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -81,7 +80,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
             {
                 int nPos = filePath.LastIndexOf("/") + 1;
                 string fileName = filePath.Substring(nPos, filePath.Length - nPos);
-                downLoadFilePathList[i] = path + "\\" + fileName + tmpExtension;
+                downLoadFilePathList[i] = path + "/" + fileName + tmpExtension;
                 downLoadFileNameList[i] = filePath;
                 i++;
             }
@@ -130,7 +129,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                     }
                     else
                     {
-                        fileName = saveFileName[i].Substring(saveFileName[i].LastIndexOf("\\") + 1, saveFileName[i].LastIndexOf(".") - (saveFileName[i].LastIndexOf("\\") + 1));
+                        fileName = saveFileName[i].Substring(saveFileName[i].LastIndexOf("/") + 1, saveFileName[i].LastIndexOf(".") - (saveFileName[i].LastIndexOf("/") + 1));
                     }
 
                     FtpDownloadEvent(new CameraDownloadEventArgs(fileName, CameraDownloadStatus.Start, downloadFileName.Length, i + 1));
@@ -319,7 +318,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                                     fileName = "  " + writeFileName;
                                 }
                                 AlmFileDic[alertfileName] = writeFileName;
-                                tmpFileName = saveFileName[i].Substring(0, saveFileName[i].LastIndexOf("\\")) + "\\" + writeFileName + ".tmp";
+                                tmpFileName = saveFileName[i].Substring(0, saveFileName[i].LastIndexOf("/")) + "/" + writeFileName + ".tmp";
                                 MemoryStream fileStream = mp4Data.Items[0].HttpBody;
 
                                 using (MemoryStream ms = fileStream)
@@ -348,11 +347,11 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                             {
                                 APLog.Print("Common", APLog.LogLevel.Trace, "CameraHttpDownloadComponent.HttpDownloadThread() ★WebException ダウンロードエラー：" + wEx);
                                 // FileNot Found FTPとコード合わせるため合わせます
-                                if (downloadList[i].type == "0")
+                                if (dlType && downloadList[i].type == "0")
                                 {
                                     fileName = "  " + dlFileNameCollection[j] + "_" + downloadList[i].sDate + "_L.mp4";
                                 }
-                                else
+                                else if (dlType)
                                 {
                                     fileName = "  " + dlFileNameCollection[j] + "_" + downloadList[i].sDate + "_A.mp4";
                                 }

@@ -442,7 +442,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                             {
 								request.EarliestRecording = strFileTime;
                             }
-							else if (index == iStreamCount - 1)
+							if (index == iStreamCount - 1)
                             {
 								request.LatestRecording = strFileTime;
 							}

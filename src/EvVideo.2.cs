@@ -1,10 +1,6 @@
 using System;
-using System.Windows.Forms;
 using System.Drawing;
 using Lorvolin.Bus.Asx.FW.Equipments;
-using Lorvolin.Bus.Asx.FW.DateLib;
-using Lorvolin360UnWarpWpfControl;
-using Lorvolin.Bus.Asx.FW.APLogLib;
 
 namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
 {
@@ -193,7 +189,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
         /// <summary>電子ズーム表示</summary>
         public int EleZoomView(int sx, int sy, int width, int height)
         {
-            return EleZoomView(sx, sy, width, height);
+            return base.EleZoomView(sx, sy, width, height);
         }
 
         /// <summary>タイトル削除</summary>

@@ -1,10 +1,8 @@
 using System;
 using Lorvolin.Bus.Asx.FW.Equipments;
 using System.Windows.Forms;
-using System.Diagnostics;
 using Lorvolin.Bus.Asx.FW.DateLib;
 using Lorvolin.Bus.Asx.FW.APLogLib;
-using ASM970.Lib.EvApi;
 using Lorvolin360UnWarpWpfControl;
 
 namespace Lorvolin.Bus.Asx.Logic.Equipments.Common

@@ -3,9 +3,7 @@ using Lorvolin.Bus.Asx.FW.Equipments;
 using System.Windows.Forms;
 using Lorvolin.Bus.Asx.FW.APLogLib;
 using Lorvolin.Bus.Asx.FW.Exceptions;
-using System.Threading;
 using Lorvolin.Bus.Asx.FW.DateLib;
-using Lorvolin360UnWarpWpfControl;
 using ASM970.Lib.EvApi;
 
 namespace Lorvolin.Bus.Asx.Logic.Equipments.Common

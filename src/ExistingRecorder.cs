@@ -1,6 +1,5 @@
 using ST = System.Threading;
 using Lorvolin.Bus.Asx.FW.Equipments;
-using Lorvolin.Bus.Asx.Logic.Common;
 using Lorvolin.Bus.Asx.Logic.ASDBRemoteObject;
 using System.Security;
 

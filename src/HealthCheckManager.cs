@@ -79,12 +79,12 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
 
             for (int i = 0; i < equipments.Count; i++)
             {
+                if (equipments[i].QueryCommand("HealthCheck", null).CommandStatus == CommandStatus.OK)
+                {
                 if (_healthCheckList[_healthCheckIndex] == null)
                 {
                     _healthCheckList[_healthCheckIndex] = new HealthCheck();
                 }
-                if (equipments[i].QueryCommand("HealthCheck", null).CommandStatus == CommandStatus.OK)
-                {
                     ((IndependEquipment)equipments[i]).HealthCheckResult = HealthCheckStatus.NONE;
                     _healthCheckList[_healthCheckIndex].AddEquipment((IndependEquipment)equipments[i]);
 

@@ -382,6 +382,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 {
                     System.Net.IPAddress hostIpAddress;
                     bool isIp = System.Net.IPAddress.TryParse(_hostName, out hostIpAddress);
+                    this._convertedHostName = _hostName;
 
                     if (isIp.Equals(false))
                     {

@@ -30,7 +30,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
 
             if (statusCode == HttpStatusCode.OK)
             {
-                result = CatalogInfoCallCgiResult.NgInvalidResponse;
+                result = CatalogInfoCallCgiResult.Success;
                 Dictionary<string, string> valuesTable = SplitString(ClearHtmlTag(cgi));
 
                 if (valuesTable.ContainsKey("SEC_CONNECTION")) 

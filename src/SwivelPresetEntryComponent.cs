@@ -1,8 +1,6 @@
 using Lorvolin.Bus.Asx.FW.APLogLib;
 using Lorvolin.Bus.Asx.FW.Common;
 using Lorvolin.Bus.Asx.FW.Equipments;
-using Lorvolin.Bus.Asx.FW.Message;
-using Lorvolin.Bus.Asx.FW.SystemLogLib;
 
 
 namespace Lorvolin.Bus.Asx.Logic.Equipments.Common

@@ -1,0 +1,20 @@
+using System.Net;
+
+namespace Lorvolin.Bus.Asx.FW.CgiLib
+{
+    /// <summary>
+    /// バイナリ応答 (画像, ファイル) の解析 (CGIテーブルが CGI-ID ごとに指定する)
+    /// </summary>
+    public interface ICgiDlRetAnalyzer
+    {
+        /// <summary>
+        /// 応答を解析する
+        /// </summary>
+        /// <param name="cgi">応答本文を文字列として読んだもの</param>
+        /// <param name="httpBody">応答本文</param>
+        /// <param name="statusCode">HTTPステータス</param>
+        /// <param name="authenticationErr">送った認証情報が拒否された (401) とき true</param>
+        /// <returns>解析結果</returns>
+        object Analyze(string cgi, byte[] httpBody, HttpStatusCode statusCode, bool authenticationErr);
+    }
+}

@@ -1,0 +1,62 @@
+using System;
+using Lorvolin.Bus.Asx.FW.DateLib;
+
+namespace Lorvolin.Bus.Asx.FW.Equipments
+{
+    /// <summary>
+    /// 障害通知イベントの引数
+    /// </summary>
+    public class ErrorEventArgs : EventArgs
+    {
+        /// <summary>
+        /// コンストラクタ
+        /// </summary>
+        /// <param name="messageId">メッセージID</param>
+        /// <param name="time">発生日時</param>
+        public ErrorEventArgs(string messageId, AsDateTime time)
+        {
+            this.MessageId = messageId;
+            this.Time = time;
+        }
+
+        /// <summary>メッセージID</summary>
+        public string MessageId { get; private set; }
+
+        /// <summary>発生日時</summary>
+        public AsDateTime Time { get; private set; }
+
+        /// <summary>メッセージ表示可変長句パラメータ</summary>
+        public object[] MessageArgs { get; set; }
+    }
+
+    /// <summary>
+    /// ネットワーク障害通知イベントの引数
+    /// </summary>
+    public class NetworkErrorEventArgs : ErrorEventArgs
+    {
+        /// <summary>
+        /// コンストラクタ
+        /// </summary>
+        /// <param name="equipmentId">機器ID</param>
+        /// <param name="cameraId">カメラID</param>
+        /// <param name="messageId">メッセージID</param>
+        /// <param name="status">ネットワーク障害通知の状態</param>
+        /// <param name="time">発生日時</param>
+        public NetworkErrorEventArgs(int equipmentId, int cameraId, string messageId, NetworkErrorStatus status, AsDateTime time)
+            : base(messageId, time)
+        {
+            this.EquipmentId = equipmentId;
+            this.CameraId = cameraId;
+            this.Status = status;
+        }
+
+        /// <summary>機器ID</summary>
+        public int EquipmentId { get; private set; }
+
+        /// <summary>カメラID</summary>
+        public int CameraId { get; private set; }
+
+        /// <summary>ネットワーク障害通知の状態</summary>
+        public NetworkErrorStatus Status { get; private set; }
+    }
+}

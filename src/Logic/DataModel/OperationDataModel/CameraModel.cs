@@ -1,0 +1,17 @@
+using System;
+
+namespace Lorvolin.Bus.Asx.Logic.DataModel.OperationDataModel
+{
+    /// <summary>
+    /// カメラ情報 (ASDBサーバーのカメラ表の1行)
+    /// </summary>
+    [Serializable]
+    public class CameraModel
+    {
+        /// <summary>カメラID</summary>
+        public int CameraId { get; set; }
+
+        /// <summary>親機器ID</summary>
+        public int EquipmentId { get; set; }
+    }
+}
