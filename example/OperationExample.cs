@@ -38,6 +38,7 @@ namespace Example
                 Console.WriteLine("  log list log-on: " + logList.BeginGetLogList());
                 ((IManualAlarm)recorder.QueryCommand("ManualAlarm", null).Command).Send(1);
                 ((IReset)recorder.QueryCommand("AlarmReset", null).Command).Reset();
+                ((IReset)recorder.QueryCommand("ErrorReset", null).Command).Reset();
                 Collection<RecorderLog> logs;
                 Print("access", logList.GetAccessLogList(out logs), logs);
                 Print("error", logList.GetErrorLogList(out logs), logs);

@@ -15,6 +15,7 @@ namespace Example
             VideoExample.Run();
             EquipmentExample.Run();
             OperationExample.Run();
+            DownloadExample.Run();
             return 0;
         }
     }

@@ -2,15 +2,18 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
+using System.Threading;
 
 namespace DeviceHost
 {
     /// <summary>
-    /// The camera's FTP side: serves a folder on 127.0.0.1 with one account until disposed.
+    /// The camera's FTP side: serves a folder on 127.0.0.1 with one account until disposed. While another process
+    /// holds the port (e.g. a second test run), it waits for it up to 30 s.
     /// </summary>
     public sealed class FtpCamera : IDisposable
     {
-        private readonly Process _process;
+        private Process _process;
 
         public FtpCamera(string folder, int port, string user, string password)
         {
@@ -21,17 +24,26 @@ namespace DeviceHost
                 RedirectStandardOutput = true,
                 RedirectStandardError = true
             };
-            this._process = Process.Start(info);
-            var log = new System.Text.StringBuilder();
-            this._process.ErrorDataReceived += (s, e) => { lock (log) { log.AppendLine(e.Data); } };
-            this._process.BeginErrorReadLine();
-            if (this._process.StandardOutput.ReadLine() != "ready")
+            Stopwatch watch = Stopwatch.StartNew();
+            while (true)
             {
+                var log = new StringBuilder();
+                this._process = Process.Start(info);
+                this._process.ErrorDataReceived += (s, e) => { lock (log) { log.AppendLine(e.Data); } };
+                this._process.BeginErrorReadLine();
+                if (this._process.StandardOutput.ReadLine() == "ready")
+                {
+                    return;
+                }
                 this.Dispose();
                 lock (log)
                 {
-                    throw new InvalidOperationException("FTP camera did not start on port " + port + ": " + log);
+                    if (!log.ToString().Contains("Address already in use") || watch.ElapsedMilliseconds > 30000)
+                    {
+                        throw new InvalidOperationException("FTP camera did not start on port " + port + ": " + log);
+                    }
                 }
+                Thread.Sleep(500);
             }
         }
 
