@@ -23,7 +23,7 @@ namespace Example
     /// </summary>
     public static class DownloadExample
     {
-        private const int EquipmentId = 901;
+        private const int Id = 901;
 
         public static void Run()
         {
@@ -43,7 +43,7 @@ namespace Example
                 using (new FtpCamera(card, 21, "admin", "password"))
                 using (var uids = new UidTable(SharedMemoryName.VMBaseAddr_VM010))
                 {
-                    uids.Set(EquipmentId, 4711);
+                    uids.Set(Id, 4711);
                     Console.WriteLine("-- SD download: FTP 127.0.0.1:21, HTTP 127.0.0.1:" + device.Port + ", into " + target);
 
                     ICameraFtpDownload ftp = Download("WV-S1136", device.Port);
@@ -105,7 +105,7 @@ namespace Example
         {
             public Camera(string catalog, int port)
             {
-                this.Load(EquipmentId, EquipmentManager.Instance.GetEquipmentType(catalog, "2.10"), "2.10");
+                this.Load(Id, EquipmentManager.Instance.GetEquipmentType(catalog, "2.10"), "2.10");
                 this._hostName = "127.0.0.1";
                 this._httpPort = port;
                 this._userName = "admin";

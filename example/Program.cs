@@ -16,6 +16,7 @@ namespace Example
             EquipmentExample.Run();
             OperationExample.Run();
             DownloadExample.Run();
+            HealthCheckExample.Run();
             return 0;
         }
     }

@@ -12,58 +12,46 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
 {
     /// <summary>
     /// RecorderLogListComponent and OperatingWindow through QueryCommand, against the stand-in recorder/camera and
-    /// the ASDB stand-in. Mono keeps the registry in files (~/.mono/registry, /etc/mono/registry): each test removes
-    /// what it made there. Equipment ids 600-619.
+    /// the ASDB stand-in. Mono keeps the registry in files (~/.mono/registry, /etc/mono/registry): the tests delete the
+    /// keys they set, and the class fixture the files Mono made. Equipment ids 600-619.
     /// </summary>
-    public class OperationTests : IDisposable
+    public class OperationTests : IClassFixture<OperationTests.RegistryFootprint>, IDisposable
     {
         private const string EdgeAppPath = @"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\msedge.exe";
-        private static readonly string UserStore = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), ".mono");
-        private const string MachineBootTime = "/etc/mono/registry/last-btime";
 
-        private readonly bool _userStoreExisted = Directory.Exists(UserStore);
-        private readonly bool _bootTimeExisted = File.Exists(MachineBootTime);
-        private readonly string _edgePolicyMissing = FirstMissing(Registry.CurrentUser, RegistryRemoteObjectWrapper.EdgePolicyKey);
-        private readonly string _edgeAppPathMissing = FirstMissing(Registry.LocalMachine, EdgeAppPath);
         private readonly DeviceServer _recorder = TestDevices.Start(new DeviceIdentity { Kind = DeviceKind.Recorder, Name = "WJ-NX400", Version = "3.00" });
 
         public void Dispose()
         {
             this._recorder.Stop();
-            if (this._edgePolicyMissing != null)
-            {
-                Registry.CurrentUser.DeleteSubKeyTree(this._edgePolicyMissing, false);
-            }
-            if (this._edgeAppPathMissing != null)
-            {
-                Registry.LocalMachine.DeleteSubKeyTree(this._edgeAppPathMissing, false);
-            }
-            if (!this._userStoreExisted && Directory.Exists(UserStore))
-            {
-                Directory.Delete(UserStore, true);
-            }
-            if (!this._bootTimeExisted)
-            {
-                File.Delete(MachineBootTime);
-            }
         }
 
-        /// <summary>The first key of the path that does not exist (null when the whole path exists).</summary>
-        private static string FirstMissing(RegistryKey root, string path)
+        /// <summary>
+        /// Mono's registry files that the class's tests made (Mono makes them at the first registry access): removed
+        /// after the last test, when they were not there before the first.
+        /// </summary>
+        public sealed class RegistryFootprint : IDisposable
         {
-            string[] parts = path.Split('\\');
-            for (int i = 1; i <= parts.Length; i++)
+            private static readonly string[] Paths =
             {
-                string prefix = string.Join("\\", parts.Take(i));
-                using (RegistryKey key = root.OpenSubKey(prefix))
+                Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), ".mono"),
+                "/etc/mono/registry/LocalMachine/software",
+                "/etc/mono/registry/last-btime"
+            };
+
+            private readonly string[] _absent = Paths.Where(p => !Directory.Exists(p) && !File.Exists(p)).ToArray();
+
+            public void Dispose()
+            {
+                foreach (string path in this._absent)
                 {
-                    if (key == null)
+                    if (Directory.Exists(path))
                     {
-                        return prefix;
+                        Directory.Delete(path, true);
                     }
+                    File.Delete(path);
                 }
             }
-            return null;
         }
 
         private static T Command<T>(IndependEquipment equipment, string name)
@@ -178,6 +166,8 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
             finally
             {
                 device.Stop();
+                Registry.LocalMachine.DeleteSubKey(EdgeAppPath, false);
+                Registry.CurrentUser.DeleteSubKey(RegistryRemoteObjectWrapper.EdgePolicyKey, false);
             }
         }
 

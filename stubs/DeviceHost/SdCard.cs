@@ -35,20 +35,19 @@ namespace DeviceHost
     {
         private const int SegmentSeconds = 60;
         private const int PageSize = 30;
+        private static readonly TimeSpan LockTime = TimeSpan.FromSeconds(60);
         private static readonly Regex FileName = new Regex(@"^(\d+)_(\d{14})_([LA])\.mp4$");
 
         private readonly string _folder;
-        private readonly TimeSpan _lockTime;
         private readonly object _sync = new object();
         private readonly Dictionary<string, List<Recording>> _searches = new Dictionary<string, List<Recording>>();
         private string _lockUid;
         private DateTime _lockUntil;
         private string _lastFileName;
 
-        public SdCard(string folder, int lockSeconds = 60)
+        public SdCard(string folder)
         {
             this._folder = folder;
-            this._lockTime = TimeSpan.FromSeconds(lockSeconds);
         }
 
         /// <summary>Inserts a card holding the recordings of a folder into a camera.</summary>
@@ -104,7 +103,7 @@ namespace DeviceHost
                 return false;
             }
             this._lockUid = mode == "stop" ? null : uid;
-            this._lockUntil = DateTime.UtcNow + this._lockTime;
+            this._lockUntil = DateTime.UtcNow + LockTime;
             return true;
         }
 
