@@ -1,6 +1,3 @@
-using System;
-using Lorvolin.Bus.Asx.FW.Common;
-
 namespace Example
 {
     /// <summary>
@@ -10,7 +7,6 @@ namespace Example
     {
         public static int Main(string[] args)
         {
-            Console.WriteLine("HSMode = " + ConstantManager.Instance.GetAsString("HSMode"));
             CgiExample.Run();
             VideoExample.Run();
             EquipmentExample.Run();

@@ -8,7 +8,8 @@ namespace DeviceHost
     /// <summary>
     /// Starts the stand-in hosts that the arguments name ("name:port", port 0 or none = a free port), prints
     /// "name port" for each, then "ready", and runs until stdin closes.
-    /// Hosts: camera (WV-S1136), recorder (the camera, or one of its own, on channel 1), fmserver (check-key secret "fmsecret").
+    /// Hosts: camera (WV-S1136), recorder (the camera, or one of its own, on channel 1), fmserver (check-key secret "fmsecret"),
+    /// asdb (the ASDB server's remote object).
     /// </summary>
     public static class Program
     {
@@ -48,7 +49,12 @@ namespace DeviceHost
                         stops.Add(fm.Stop);
                         port = fm.Port;
                         break;
-                    case "asdb": var asdb = new AsdbServer(port); asdb.Start(); stops.Add(asdb.Stop); port = asdb.Port; break;
+                    case "asdb":
+                        var asdb = new AsdbServer(port);
+                        asdb.Start();
+                        stops.Add(asdb.Stop);
+                        port = asdb.Port;
+                        break;
                     default:
                         Console.Error.WriteLine("unknown host: " + name);
                         return 2;
