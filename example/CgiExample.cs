@@ -30,7 +30,7 @@ namespace Example
             recorder.Start();
             try
             {
-                SecureString password = Secure("password");
+                SecureString password = Credentials.Secure("password");
                 var cameraConn = new HttpConnection("127.0.0.1", camera.Port, null, 0, false, "admin", password, false, HttpConnection.AuthenticationType.basic, false);
                 var recorderConn = new HttpConnection("127.0.0.1", recorder.Port, null, 0, false, "admin", password, false, HttpConnection.AuthenticationType.basic, false);
                 Console.WriteLine("-- CGI: camera 127.0.0.1:" + camera.Port + ", recorder 127.0.0.1:" + recorder.Port);
@@ -72,16 +72,6 @@ namespace Example
             Console.WriteLine("  " + what + ": " + data.Result + (item == null ? string.Empty
                 : " MAC " + item.MacAddress + ", NAME " + item.Name + ", VERSION " + item.Version + ", functions ["
                   + string.Join(",", item.FunctionKeys) + "], browser " + item.Browser + ", max fps " + item.MaxFps));
-        }
-
-        private static SecureString Secure(string text)
-        {
-            var secure = new SecureString();
-            foreach (char c in text)
-            {
-                secure.AppendChar(c);
-            }
-            return secure;
         }
     }
 }

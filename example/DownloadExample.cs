@@ -4,15 +4,11 @@ using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Security;
 using System.Threading;
 using System.Windows.Forms;
 using DeviceHost;
-using Lorvolin.Bus.Asx.FW.CgiLib;
 using Lorvolin.Bus.Asx.FW.Common;
-using Lorvolin.Bus.Asx.FW.Equipments;
 using Lorvolin.Bus.Asx.Logic.Equipments;
-using Lorvolin.Bus.Asx.Logic.Equipments.Common;
 
 namespace Example
 {
@@ -81,7 +77,7 @@ namespace Example
         /// <summary>The "Download" command of a camera of the catalog (its equipment type names the component).</summary>
         private static ICameraFtpDownload Download(string catalog, int port)
         {
-            var download = (ICameraFtpDownload)new Camera(catalog, port).QueryCommand("Download", null).Command;
+            var download = (ICameraFtpDownload)new Camera(Id, catalog, port, "2.10").QueryCommand("Download", null).Command;
             download.DownloadEvent += (s, e) => Console.WriteLine("    " + e.Index + "/" + e.TotalCount + " " + e.Status + " " + e.FileName.Trim());
             download.DownloadFinalEvent += (s, e) => Console.WriteLine("    done: " + e.Result);
             return download;
@@ -98,30 +94,6 @@ namespace Example
                 Application.DoEvents();
                 Thread.Sleep(10);
             }
-        }
-
-        /// <summary>The caller's camera on 127.0.0.1.</summary>
-        private sealed class Camera : IndependEquipment
-        {
-            public Camera(string catalog, int port)
-            {
-                this.Load(Id, EquipmentManager.Instance.GetEquipmentType(catalog, "2.10"), "2.10");
-                this._hostName = "127.0.0.1";
-                this._httpPort = port;
-                this._userName = "admin";
-                this._password = new SecureString();
-                foreach (char c in "password")
-                {
-                    this._password.AppendChar(c);
-                }
-                this._authentication = HttpConnection.AuthenticationType.basic;
-            }
-
-            public override IVideoActiveX NewVideoActiveX(int cameraId, string type, bool dewarpCheckResult) { return null; }
-
-            public override void AddActiveXEvent(IVideoActiveX activeX, int cameraId) { }
-
-            public override void DeleteActiveXEvent(IVideoActiveX activeX, int cameraId) { }
         }
     }
 }

@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
-using System.Security;
 using DeviceHost;
-using Lorvolin.Bus.Asx.FW.CgiLib;
 using Lorvolin.Bus.Asx.FW.Equipments;
 using Lorvolin.Bus.Asx.Logic.ASDBRemoteObject;
 using Lorvolin.Bus.Asx.Logic.Equipments;
@@ -28,8 +26,8 @@ namespace Example
             try
             {
                 Console.WriteLine("-- Equipment: recorder 127.0.0.1:" + recorderDevice.Port + ", camera 127.0.0.1:" + cameraDevice.Port + ", ASDB 127.0.0.1:" + asdb.Port);
-                var recorder = new Recorder(1001, recorderDevice.Port, "3.00", false);
-                var camera = new Camera(1002, cameraDevice.Port, "2.10");
+                var recorder = new Recorder(1001, "WJ-NX400", recorderDevice.Port, "3.00");
+                var camera = new Camera(1002, "WV-S1136", cameraDevice.Port, "2.10");
                 EquipmentManager.Instance.AddEquipment(1001, recorder);
                 EquipmentManager.Instance.AddEquipment(1002, camera, new CameraKey(1002, 10021, 1));
 
@@ -50,7 +48,7 @@ namespace Example
                 }
                 Console.WriteLine("  unknown command: " + camera.QueryCommand("NoSuchCommand", null).CommandStatus);
 
-                var httpsRecorder = new Recorder(1003, recorderDevice.Port, "3.00", true) { Uid = "0123abcd" };
+                var httpsRecorder = new Recorder(1003, "WJ-NX400", recorderDevice.Port, "3.00", true) { Uid = "0123abcd" };
                 ((IReset)httpsRecorder.QueryCommand("ErrorReset", null).Command).Reset();
                 foreach (AsdbLogEntry log in asdb.NetworkErrorLogs)
                 {
@@ -62,82 +60,6 @@ namespace Example
                 recorderDevice.Stop();
                 cameraDevice.Stop();
             }
-        }
-
-        private static SecureString Secure(string text)
-        {
-            var secure = new SecureString();
-            foreach (char c in text)
-            {
-                secure.AppendChar(c);
-            }
-            return secure;
-        }
-
-        /// <summary>The caller's recorder: log-on/off through the recorder's login/logout CGIs.</summary>
-        private sealed class Recorder : ExistingRecorder
-        {
-            public Recorder(int id, int port, string version, bool https)
-            {
-                this.Load(id, EquipmentManager.Instance.GetEquipmentType("WJ-NX400", version), version);
-                this._dispCatalogName = "WJ-NX400";
-                this._hostName = "127.0.0.1";
-                this._httpPort = port;
-                this._userName = "admin";
-                this._password = Secure("password");
-                this._authentication = HttpConnection.AuthenticationType.basic;
-                this._sslFlag = https;
-            }
-
-            public override LogOnResult RecorderLogOn(LogOnCondition condition)
-            {
-                var info = (RecorderLogOnInfoData)CgiSender.Instance.CallCgi(this.Connection(), "iPRORec_Login_Cgi", CgiSender.GetRandomValue);
-                this.Uid = info.RecUID ?? string.Empty;
-                return info.LoginResult;
-            }
-
-            public override void RecorderLogOff(NetworkErrorStatus networkErrorStatus)
-            {
-                CgiSender.Instance.CallCgi(this.Connection(), "iPRORec_Logout_Cgi", this.Uid, CgiSender.GetRandomValue);
-                this.Uid = string.Empty;
-            }
-
-            private HttpConnection Connection()
-            {
-                return new HttpConnection(this._hostName, this._httpPort, null, 0, false, this._userName, this._password, this._sslFlag, this._authentication, false);
-            }
-
-            public override IVideoActiveX NewVideoActiveX(int cameraId, string type, bool dewarpCheckResult) { return null; }
-
-            public override void AddActiveXEvent(IVideoActiveX activeX, int cameraId) { }
-
-            public override void DeleteActiveXEvent(IVideoActiveX activeX, int cameraId) { }
-        }
-
-        /// <summary>The caller's camera.</summary>
-        private sealed class Camera : IndependEquipment
-        {
-            public Camera(int id, int port, string version)
-            {
-                this.Load(id, EquipmentManager.Instance.GetEquipmentType("WV-S1136", version), version);
-                this._dispCatalogName = "WV-S1136";
-                this._hostName = "127.0.0.1";
-                this._httpPort = port;
-                this._userName = "admin";
-                this._password = Secure("password");
-                this._authentication = HttpConnection.AuthenticationType.basic;
-            }
-
-            public HttpConnection Connection()
-            {
-                return new HttpConnection(this._hostName, this._httpPort, null, 0, false, this._userName, this._password, this.SslFlag, this._authentication, false);
-            }
-
-            public override IVideoActiveX NewVideoActiveX(int cameraId, string type, bool dewarpCheckResult) { return null; }
-
-            public override void AddActiveXEvent(IVideoActiveX activeX, int cameraId) { }
-
-            public override void DeleteActiveXEvent(IVideoActiveX activeX, int cameraId) { }
         }
     }
 }

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
-using System.Security;
 using System.Threading;
 using DeviceHost;
-using Lorvolin.Bus.Asx.FW.CgiLib;
 using Lorvolin.Bus.Asx.FW.Equipments;
 using Lorvolin.Bus.Asx.Logic.ASDBRemoteObject;
 using Lorvolin.Bus.Asx.Logic.Equipments.Common;
@@ -35,8 +33,8 @@ namespace Example
             try
             {
                 Console.WriteLine("-- Health check: recorder 127.0.0.1:" + recorderDevice.Port + ", camera 127.0.0.1:" + cameraDevice.Port);
-                var recorder = new Equipment(1101, "WJ-NX400", recorderDevice.Port, "3.00");
-                var camera = new Equipment(1102, "WV-S1136", cameraDevice.Port, "2.10");
+                var recorder = new Recorder(1101, "WJ-NX400", recorderDevice.Port, "3.00");
+                var camera = new Camera(1102, "WV-S1136", cameraDevice.Port, "2.10");
                 EquipmentManager.Instance.AddEquipment(1101, recorder);
                 EquipmentManager.Instance.AddEquipment(1102, camera, new CameraKey(1102, 11021, 1));
 
@@ -64,31 +62,6 @@ namespace Example
                 recorderDevice.Stop();
                 cameraDevice.Stop();
             }
-        }
-
-        /// <summary>The caller's equipment (recorder or camera by catalog name).</summary>
-        private sealed class Equipment : IndependEquipment
-        {
-            public Equipment(int id, string catalog, int port, string version)
-            {
-                this.Load(id, EquipmentManager.Instance.GetEquipmentType(catalog, version), version);
-                this._dispCatalogName = catalog;
-                this._hostName = "127.0.0.1";
-                this._httpPort = port;
-                this._userName = "admin";
-                this._password = new SecureString();
-                foreach (char c in "password")
-                {
-                    this._password.AppendChar(c);
-                }
-                this._authentication = HttpConnection.AuthenticationType.basic;
-            }
-
-            public override IVideoActiveX NewVideoActiveX(int cameraId, string type, bool dewarpCheckResult) { return null; }
-
-            public override void AddActiveXEvent(IVideoActiveX activeX, int cameraId) { }
-
-            public override void DeleteActiveXEvent(IVideoActiveX activeX, int cameraId) { }
         }
     }
 }

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
-using System.Security;
 using DeviceHost;
-using Lorvolin.Bus.Asx.FW.CgiLib;
-using Lorvolin.Bus.Asx.FW.Equipments;
 using Lorvolin.Bus.Asx.Logic.ASDBRemoteObject;
 using Lorvolin.Bus.Asx.Logic.AsDB;
 using Lorvolin.Bus.Asx.Logic.DataModel.SettingDataModel;
@@ -33,7 +30,7 @@ namespace Example
             {
                 Console.WriteLine("-- Operation: recorder 127.0.0.1:" + recorderDevice.Port + ", cameras 127.0.0.1:" + legacyDevice.Port
                     + " and :" + multiDevice.Port + ", ASDB 127.0.0.1:" + asdb.Port);
-                var recorder = new Recorder(1101, recorderDevice.Port);
+                var recorder = new Recorder(1101, "WJ-NX400", recorderDevice.Port, "3.00");
                 var logList = (IRecorderLogList)recorder.QueryCommand("RecorderLogList", null).Command;
                 Console.WriteLine("  log list log-on: " + logList.BeginGetLogList());
                 ((IManualAlarm)recorder.QueryCommand("ManualAlarm", null).Command).Send(1);
@@ -49,7 +46,7 @@ namespace Example
                 int cameraId = 1102;
                 foreach (DeviceServer device in new[] { legacyDevice, multiDevice })
                 {
-                    var camera = new Camera(cameraId++, device.Port);
+                    var camera = new Camera(cameraId++, "WV-S1136", device.Port, "2.10", "Camera", 1);
                     var window = (IOperatingWindow)camera.QueryCommand("OperatingWindow", null).Command;
                     Console.WriteLine("  operating window BROWSER=" + device.Identity.Info["BROWSER"] + ": Prepare " + window.Prepare(1)
                         + ", multi-browser " + camera.MultiBrowser + ", start (default browser) " + window.startOperatingWindow(1, 0)
@@ -80,75 +77,6 @@ namespace Example
             {
                 Console.WriteLine("    " + log.LogTime.ToString("yyyy/MM/dd HH:mm:ss") + " " + log.Message);
             }
-        }
-
-        private static SecureString Secure(string text)
-        {
-            var secure = new SecureString();
-            foreach (char c in text)
-            {
-                secure.AppendChar(c);
-            }
-            return secure;
-        }
-
-        /// <summary>The caller's recorder: log-on/off through the recorder's login/logout CGIs.</summary>
-        private sealed class Recorder : ExistingRecorder
-        {
-            public Recorder(int id, int port)
-            {
-                this.Load(id, EquipmentManager.Instance.GetEquipmentType("WJ-NX400", "3.00"), "3.00");
-                this._hostName = "127.0.0.1";
-                this._httpPort = port;
-                this._userName = "admin";
-                this._password = Secure("password");
-                this._authentication = HttpConnection.AuthenticationType.basic;
-            }
-
-            public override LogOnResult RecorderLogOn(LogOnCondition condition)
-            {
-                var info = (RecorderLogOnInfoData)CgiSender.Instance.CallCgi(this.Connection(), "iPRORec_Login_Cgi", CgiSender.GetRandomValue);
-                this.Uid = info.RecUID ?? string.Empty;
-                return info.LoginResult;
-            }
-
-            public override void RecorderLogOff(NetworkErrorStatus networkErrorStatus)
-            {
-                CgiSender.Instance.CallCgi(this.Connection(), "iPRORec_Logout_Cgi", this.Uid, CgiSender.GetRandomValue);
-                this.Uid = string.Empty;
-            }
-
-            private HttpConnection Connection()
-            {
-                return new HttpConnection(this._hostName, this._httpPort, null, 0, false, this._userName, this._password, false, this._authentication, false);
-            }
-
-            public override IVideoActiveX NewVideoActiveX(int cameraId, string type, bool dewarpCheckResult) { return null; }
-
-            public override void AddActiveXEvent(IVideoActiveX activeX, int cameraId) { }
-
-            public override void DeleteActiveXEvent(IVideoActiveX activeX, int cameraId) { }
-        }
-
-        /// <summary>The caller's camera ("Camera" child type: GetInfo asks the device itself).</summary>
-        private sealed class Camera : IndependEquipment
-        {
-            public Camera(int id, int port)
-            {
-                this.Load(id, EquipmentManager.Instance.GetEquipmentType("WV-S1136", "2.10"), "2.10", "Camera", 1);
-                this._dispCatalogName = "WV-S1136";
-                this._hostName = "127.0.0.1";
-                this._httpPort = port;
-                this._userName = "admin";
-                this._password = Secure("password");
-                this._authentication = HttpConnection.AuthenticationType.basic;
-            }
-
-            public override IVideoActiveX NewVideoActiveX(int cameraId, string type, bool dewarpCheckResult) { return null; }
-
-            public override void AddActiveXEvent(IVideoActiveX activeX, int cameraId) { }
-
-            public override void DeleteActiveXEvent(IVideoActiveX activeX, int cameraId) { }
         }
     }
 }
