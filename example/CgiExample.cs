@@ -24,7 +24,7 @@ namespace Example
                 Capability = new Dictionary<string, string> { { "sH264", "1" }, { "sH265", "1" }, { "sMaxStream", "4" } },
                 Info = new Dictionary<string, string> { { "FUNCTION1", "ON" }, { "BROWSER", "0" }, { "Maxfps", "30" } }
             });
-            var recorder = new DeviceServer(new DeviceIdentity { Kind = DeviceKind.Recorder, Name = "WJ-NX400", Mac = "00-80-45-00-00-02", Version = "3.00" });
+            var recorder = new DeviceServer(new DeviceIdentity { Name = "WJ-NX400", Mac = "00-80-45-00-00-02", Version = "3.00" });
             recorder.AttachCamera(1, camera);
             camera.Start();
             recorder.Start();

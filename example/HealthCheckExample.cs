@@ -16,7 +16,7 @@ namespace Example
     {
         public static void Run()
         {
-            var recorderDevice = new DeviceServer(new DeviceIdentity { Kind = DeviceKind.Recorder, Name = "WJ-NX400", Version = "3.00" });
+            var recorderDevice = new DeviceServer(new DeviceIdentity { Name = "WJ-NX400", Version = "3.00" });
             var cameraDevice = new DeviceServer(new DeviceIdentity { Name = "WV-S1136", Version = "2.10" });
             recorderDevice.Start();
             cameraDevice.Start();

@@ -18,7 +18,7 @@ namespace Example
     {
         public static void Run()
         {
-            var recorderDevice = new DeviceServer(new DeviceIdentity { Kind = DeviceKind.Recorder, Name = "WJ-NX400", Version = "3.00" });
+            var recorderDevice = new DeviceServer(new DeviceIdentity { Name = "WJ-NX400", Version = "3.00" });
             var legacyDevice = new DeviceServer(new DeviceIdentity { Name = "WV-S1136", Version = "2.10", Info = { { "BROWSER", "1" } } });
             var multiDevice = new DeviceServer(new DeviceIdentity { Name = "WV-S1136", Version = "2.10", Info = { { "BROWSER", "2" } } });
             recorderDevice.Start();

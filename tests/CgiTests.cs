@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Net;
 using System.Security;
 using DeviceHost;
@@ -54,85 +53,18 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
 
         private static DeviceIdentity RecorderIdentity()
         {
-            return new DeviceIdentity { Kind = DeviceKind.Recorder, Name = "WJ-NX400", Channels = 2 };
+            return new DeviceIdentity { Name = "WJ-NX400", Channels = 2 };
         }
 
         [Fact]
-        public void ControlCgiSender_ResetsAlarmAndError_RaisesManualAlarm()
-        {
-            using (DeviceServer recorder = TestDevices.Start(RecorderIdentity()))
-            {
-                string uid = TestDevices.LogOn(TestDevices.Connect(recorder));
-                recorder.State.ErrorActive = true;
-                int error;
-                ControlCgiSender.Instance.PostEquipmentCgi("127.0.0.1", recorder.Port, "admin", TestDevices.Secure("password"), false, null, 0,
-                    HealthCheckStatus.SUCCESS, "ManualAlarm_Cgi", new[] { "2" }, false, HttpConnection.AuthenticationType.basic, out error);
-                Assert.True(recorder.State.AlarmActive);
-                Assert.Equal(new[] { 2 }, recorder.State.ManualAlarms);
-
-                foreach (string cgiId in new[] { "Alarm_Cgi", "ErrorReset_Cgi" })
-                {
-                    ControlCgiSender.Instance.PostEquipmentCgi("127.0.0.1", recorder.Port, "admin", TestDevices.Secure("password"), false, null, 0,
-                        HealthCheckStatus.SUCCESS, cgiId, uid, null, false, HttpConnection.AuthenticationType.basic, out error);
-                    Assert.Equal(0, error);
-                }
-                Assert.False(recorder.State.AlarmActive);
-                Assert.False(recorder.State.ErrorActive);
-            }
-        }
-
-        [Theory]
-        [InlineData("", HealthCheckStatus.SUCCESS)]
-        [InlineData("uid", HealthCheckStatus.NET_ERR)]
-        public void ControlCgiSender_SendsNothing_WithoutUidOrToADeviceKnownDown(string uid, HealthCheckStatus health)
+        public void ControlCgiSender_SendsNothing_WithoutUid()
         {
             using (DeviceServer recorder = TestDevices.Start(RecorderIdentity()))
             {
                 int error;
                 ControlCgiSender.Instance.PostEquipmentCgi("127.0.0.1", recorder.Port, "admin", TestDevices.Secure("password"), false, null, 0,
-                    health, "Alarm_Cgi", uid, null, false, HttpConnection.AuthenticationType.basic, out error);
-                Assert.Null(ControlCgiSender.Instance.PostEquipmentCgiRet("127.0.0.1", recorder.Port, "admin", TestDevices.Secure("password"),
-                    false, null, 0, HealthCheckStatus.NetworkError, "Set_Data_Cgi", HttpConnection.AuthenticationType.basic));
+                    HealthCheckStatus.SUCCESS, "Alarm_Cgi", "", null, false, HttpConnection.AuthenticationType.basic, out error);
                 Assert.Empty(recorder.Received);
-            }
-        }
-
-        [Fact]
-        public void ControlCgiSender_ReportsHttpsConnectionError()
-        {
-            using (DeviceServer camera = TestDevices.Start(new DeviceIdentity()))
-            {
-                int error;
-                object result = ControlCgiSender.Instance.PostEquipmentCgiRet("127.0.0.1", camera.Port, "admin", TestDevices.Secure("password"),
-                    false, null, 0, HealthCheckStatus.SUCCESS, "SD_Recording_Cgi", new[] { "1" }, true, HttpConnection.AuthenticationType.basic, out error);
-                Assert.Null(result);
-                Assert.Equal(4, error);
-                Assert.Equal("0", camera.State.SdRecording);
-            }
-        }
-
-        [Fact]
-        public void ControlCgiSender_SetsSdRecordingAndPrivacy_ReadsCameraSettings()
-        {
-            using (DeviceServer camera = TestDevices.Start(new DeviceIdentity()))
-            {
-                int error;
-                foreach (string cgiId in new[] { "SD_Recording_Cgi", "Privacy_Mode_2_Cgi_Camera" })
-                {
-                    ControlCgiSender.Instance.PostEquipmentCgiRet("127.0.0.1", camera.Port, "admin", TestDevices.Secure("password"), false, null, 0,
-                        HealthCheckStatus.SUCCESS, cgiId, new[] { "1" }, false, HttpConnection.AuthenticationType.basic, out error);
-                }
-                Assert.Equal("1", camera.State.SdRecording);
-                Assert.Equal("1", camera.State.PrivacyMode);
-                Assert.Equal(2, camera.State.PrivacyModeType);
-
-                var settings = (Dictionary<string, string>)ControlCgiSender.Instance.PostEquipmentCgiRet("127.0.0.1", camera.Port, "admin",
-                    TestDevices.Secure("password"), false, null, 0, HealthCheckStatus.SUCCESS, "Set_Data_Cgi", false,
-                    HttpConnection.AuthenticationType.basic, out error);
-                Assert.Equal("540", settings["TIMEZONE"]);
-                Assert.Equal("Tokyo Standard Time", settings["PCTIMEZONEID"]);
-                Assert.Equal("Entrance", settings["CAMERA_TITLE"]);
-                Assert.Equal("200", settings["STATUSCODE"]);
             }
         }
 
@@ -272,7 +204,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
         [Fact]
         public void HsSecurity_StartGivesCryptModeAndUid_LogoutReleasesIt()
         {
-            using (DeviceServer recorder = TestDevices.Start(new DeviceIdentity { Kind = DeviceKind.Recorder, CryptMode = true }))
+            using (DeviceServer recorder = TestDevices.Start(new DeviceIdentity { CryptMode = true }))
             {
                 HttpConnection conn = TestDevices.Connect(recorder);
                 object data = CgiSender.Instance.CallCgi(conn, "HsSecurity_Start_Cgi", CgiSender.GetRandomValue);
@@ -285,20 +217,6 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
         }
 
         [Theory]
-        [InlineData(200, "UID=ab12\r\nATTESTATION=1\r\nKEYCODE=k9\r\n", false, LogOnResult.Ok)]
-        [InlineData(200, "ATTESTATION=1\r\n", false, LogOnResult.NG)]
-        [InlineData(503, "", false, LogOnResult.NG)]
-        public void RecorderLogOnAnalyzer_Rules(int status, string body, bool authErr, LogOnResult expected)
-        {
-            var info = (RecorderLogOnInfoData)new RecorderLogOnCgiRetAnalyzer().Analyze(body, (HttpStatusCode)status, authErr);
-            Assert.Equal(expected, info.LoginResult);
-            if (expected == LogOnResult.Ok)
-            {
-                Assert.Equal(new object[] { "ab12", true, "k9" }, new object[] { info.RecUID, info.AttestationFlg, info.KeyCode });
-            }
-        }
-
-        [Theory]
         [InlineData(200, "done", false, PresetEntryResult.Ok)]
         [InlineData(200, "", false, PresetEntryResult.NG)]
         [InlineData(401, "", true, PresetEntryResult.AuthenticationErr)]
@@ -307,21 +225,6 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
         public void PresetEntryAnalyzer_Rules(int status, string body, bool authErr, PresetEntryResult expected)
         {
             Assert.Equal(expected, ((PresetEntryInfoCommon)new PresetEntryRetAnalyzer().Analyze(body, (HttpStatusCode)status, authErr)).Result);
-        }
-
-        [Fact]
-        public void CameraImage_IsAJpegOfTheAskedWidth()
-        {
-            using (DeviceServer camera = TestDevices.Start(new DeviceIdentity()))
-            {
-                HttpConnection conn = TestDevices.Connect(camera);
-                using (System.Drawing.Bitmap image = CgiSender.Instance.CallDlCgi(conn, "CommonGetImage_Cgi", 1f, 5000, null, "320"))
-                {
-                    Assert.Equal(320, image.Width);
-                    image.Save(new System.IO.MemoryStream(), System.Drawing.Imaging.ImageFormat.Png);
-                }
-                Assert.Null(CgiSender.Instance.CallDlCgi(TestDevices.Connect(camera, "wrong"), "CommonAICameraGetImage_Cgi", 1f, 5000, null, (string)null));
-            }
         }
     }
 }

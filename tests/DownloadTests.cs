@@ -153,7 +153,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
 
             var settings = new Dictionary<string, string>();
             Assert.Equal(HttpStatusCode.OK, download.GetSetData(ref settings, out int error));
-            Assert.NotEmpty(settings);
+            Assert.Equal("540 Entrance", settings["TIMEZONE"] + " " + settings["CAMERA_TITLE"]);
         }
 
         [Theory]

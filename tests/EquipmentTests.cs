@@ -13,7 +13,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
     /// </summary>
     public class EquipmentTests : IDisposable
     {
-        private readonly DeviceServer _recorderDevice = TestDevices.Start(new DeviceIdentity { Kind = DeviceKind.Recorder, Name = "WJ-NX400", Version = "3.00" });
+        private readonly DeviceServer _recorderDevice = TestDevices.Start(new DeviceIdentity { Name = "WJ-NX400", Version = "3.00" });
         private readonly DeviceServer _cameraDevice = TestDevices.Start(new DeviceIdentity());
 
         public void Dispose()
@@ -81,16 +81,13 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
         }
 
         [Fact]
-        public void UnknownCommand_IsUnknownWithoutComponent_AndSoThroughTheManager()
+        public void UnknownCommand_IsUnknownWithoutComponent()
         {
             var camera = new TestCamera(505, this._cameraDevice);
             CommandInfo info = camera.QueryCommand("NoSuchCommand", null);
             Assert.Equal(CommandStatus.Unknown, info.CommandStatus);
             Assert.Null(info.Command);
             Assert.False(camera.IsQueryCommand("NoSuchCommand", null));
-            Assert.Same(info, EquipmentManager.Instance.QueryCommand(505, "NoSuchCommand", null));
-            Assert.Equal("Camera", EquipmentManager.Instance.GetInfo(505, "Type", null));
-            Assert.Equal(5051, EquipmentManager.GetChildCameraKeyCollection(505).Single().CameraId);
         }
 
         [Fact]

@@ -9,11 +9,10 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
 {
     public class GetInfoTests
     {
-        private static DeviceIdentity Identity(DeviceKind kind)
+        private static DeviceIdentity Identity()
         {
             return new DeviceIdentity
             {
-                Kind = kind,
                 Mac = "00-80-45-AB-CD-EF",
                 Name = "WV-X1551",
                 Version = "V1.5",
@@ -22,14 +21,14 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
         }
 
         [Theory]
-        [InlineData(EquipmentHardwareType.Recorder, DeviceKind.Recorder)]
-        [InlineData(EquipmentHardwareType.Encoder, DeviceKind.Encoder)]
-        [InlineData(EquipmentHardwareType.Camera, DeviceKind.Camera)]
-        [InlineData(EquipmentHardwareType.Decoder, DeviceKind.Decoder)]
-        [InlineData(EquipmentHardwareType.NetworkMic, DeviceKind.NetworkMic)]
-        public void SendGetInfoCgi_ReadsEachKindOfDevice(EquipmentHardwareType type, DeviceKind kind)
+        [InlineData(EquipmentHardwareType.Recorder)]
+        [InlineData(EquipmentHardwareType.Encoder)]
+        [InlineData(EquipmentHardwareType.Camera)]
+        [InlineData(EquipmentHardwareType.Decoder)]
+        [InlineData(EquipmentHardwareType.NetworkMic)]
+        public void SendGetInfoCgi_ReadsEachKindOfDevice(EquipmentHardwareType type)
         {
-            using (DeviceServer device = TestDevices.Start(Identity(kind)))
+            using (DeviceServer device = TestDevices.Start(Identity()))
             {
                 GetInfoData data = GetInfoCgiSender.Instance.SendGetInfoCgi(TestDevices.Connect(device), type);
                 Assert.Equal(CatalogInfoCallCgiResult.Success, data.Result);
@@ -45,8 +44,8 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
         [Fact]
         public void GetInfo_OfACameraBehindTheRecorder_LogsOnRelaysAndLogsOff()
         {
-            using (DeviceServer camera = TestDevices.Start(Identity(DeviceKind.Camera)))
-            using (DeviceServer recorder = TestDevices.Start(new DeviceIdentity { Kind = DeviceKind.Recorder, Name = "WJ-NX400" }))
+            using (DeviceServer camera = TestDevices.Start(Identity()))
+            using (DeviceServer recorder = TestDevices.Start(new DeviceIdentity { Name = "WJ-NX400" }))
             {
                 recorder.AttachCamera(2, camera);
                 GetInfoData data = GetInfoCgiSender.Instance.SendGetInfoCgi(TestDevices.Connect(recorder), EquipmentHardwareType.Camera, 2);
@@ -64,7 +63,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
         [Fact]
         public void GetInfo_ForBrowserCapabilityAndCalServer()
         {
-            using (DeviceServer device = TestDevices.Start(Identity(DeviceKind.CalServer)))
+            using (DeviceServer device = TestDevices.Start(Identity()))
             {
                 HttpConnection conn = TestDevices.Connect(device);
                 Assert.Equal(2, GetInfoCgiSender.Instance.SendGetInfoCgiForBrowser(conn, "Camera").Item.Browser);
@@ -84,7 +83,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
         [InlineData(0, "", CatalogInfoCallCgiResult.OtherError)]
         public void GetInfo_ErrorPaths(int status, string body, CatalogInfoCallCgiResult expected)
         {
-            using (DeviceServer camera = TestDevices.Start(Identity(DeviceKind.Camera)))
+            using (DeviceServer camera = TestDevices.Start(Identity()))
             {
                 string password = status == 401 ? "wrong" : "password";
                 if (status == 0)

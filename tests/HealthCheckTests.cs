@@ -23,7 +23,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
 
         private static DeviceIdentity Recorder()
         {
-            return new DeviceIdentity { Kind = DeviceKind.Recorder, Name = "WJ-NX400" };
+            return new DeviceIdentity { Name = "WJ-NX400" };
         }
 
         [Fact]

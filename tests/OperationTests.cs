@@ -19,7 +19,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
     {
         private const string EdgeAppPath = @"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\msedge.exe";
 
-        private readonly DeviceServer _recorder = TestDevices.Start(new DeviceIdentity { Kind = DeviceKind.Recorder, Name = "WJ-NX400", Version = "3.00" });
+        private readonly DeviceServer _recorder = TestDevices.Start(new DeviceIdentity { Name = "WJ-NX400", Version = "3.00" });
 
         public void Dispose()
         {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
 using System.Reflection;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Windows.Forms;
 using ASM970.Lib.EvApi;
 using AxWEBMEDIALib;
@@ -181,7 +179,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
         public void WebMedia_PrintsPictureWithTime_AndTalksBack()
         {
             var media = new WebMediaVideo();
-            IPrint print = new CameraPrintComponent(NoEquipment.Create());
+            IPrint print = (IPrint)new TestCamera(801, this._camera).QueryCommand("Print", null).Command;
             VideoImage image = print.GetImageData(media, 0);
             Assert.Equal(new Size(320, 240), image.Image.Size);
             Assert.InRange((DateTime.UtcNow - image.PrintDateTime.Gmt).TotalSeconds, -1, 5);
@@ -204,14 +202,6 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
             public int MuteLevel { get { return 1; } }
             public int VolumeLevel { get { return 9; } }
             public Control Parent { get; set; }
-        }
-
-        /// <summary>An equipment that the print component only checks for null.</summary>
-        private sealed class NoEquipment : RealProxy
-        {
-            private NoEquipment() : base(typeof(IEquipment)) { }
-            public static IEquipment Create() { return (IEquipment)new NoEquipment().GetTransparentProxy(); }
-            public override IMessage Invoke(IMessage msg) { throw new NotSupportedException(); }
         }
     }
 }

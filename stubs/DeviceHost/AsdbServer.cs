@@ -29,7 +29,6 @@ namespace DeviceHost
         private static AsdbServer _shared;
         private readonly AsdbRemoteObject _object = new AsdbRemoteObject();
         private TcpServerChannel _channel;
-        private ObjRef _objRef;
 
         /// <param name="port">TCP port on 127.0.0.1; 0 = a free port.</param>
         public AsdbServer(int port = 0)
@@ -60,12 +59,6 @@ namespace DeviceHost
         public IList<AsdbLogEntry> NetworkErrorLogs
         {
             get { return this._object.Snapshot(this._object.NetworkErrorLogs); }
-        }
-
-        /// <summary>System error log rows, oldest first.</summary>
-        public IList<AsdbLogEntry> SystemErrorLogs
-        {
-            get { return this._object.Snapshot(this._object.SystemErrorLogs); }
         }
 
         /// <summary>Directory-service (AD) connection settings (directory service off until set).</summary>
@@ -109,7 +102,7 @@ namespace DeviceHost
             properties["machineName"] = "127.0.0.1";
             this._channel = new TcpServerChannel(properties, null);
             ChannelServices.RegisterChannel(this._channel, false);
-            this._objRef = RemotingServices.Marshal(this._object, ASDBRemoteObjectWrapper.ObjectUri, typeof(IASDBRemoteObject));
+            RemotingServices.Marshal(this._object, ASDBRemoteObjectWrapper.ObjectUri, typeof(IASDBRemoteObject));
         }
 
         public void Stop()
@@ -127,27 +120,14 @@ namespace DeviceHost
                 this._object.Cameras[equipmentId] = cameraIds.ToList();
             }
         }
-
-        /// <summary>Replaces the user table.</summary>
-        public void SetUsers(params UserDataModel[] users)
-        {
-            lock (this._object)
-            {
-                this._object.Users = users.ToList();
-            }
-        }
     }
 
     /// <summary>One row of a log table.</summary>
     public sealed class AsdbLogEntry
     {
-        public DateTime Gmt { get; set; }
         public string MessageId { get; set; }
         public int EquipmentId { get; set; }
         public int CameraId { get; set; }
-        public bool Summertime { get; set; }
-        public int TimeZone { get; set; }
-        public string UserName { get; set; }
     }
 
     /// <summary>
@@ -159,7 +139,7 @@ namespace DeviceHost
         internal readonly List<AsdbLogEntry> SystemErrorLogs = new List<AsdbLogEntry>();
         internal readonly Dictionary<int, List<int>> Cameras = new Dictionary<int, List<int>>();
         internal ADConnectModel ADConnect = new ADConnectModel { Port = "389", BaseDN = "" };
-        internal List<UserDataModel> Users = new List<UserDataModel>();
+        internal readonly List<UserDataModel> Users = new List<UserDataModel>();
         private string _siteList = "";
 
         public override object InitializeLifetimeService()
@@ -179,7 +159,7 @@ namespace DeviceHost
         {
             lock (this)
             {
-                this.NetworkErrorLogs.Add(new AsdbLogEntry { Gmt = gmt, MessageId = messageId, EquipmentId = equipmentId, CameraId = cameraId, Summertime = summertime, TimeZone = timeZone });
+                this.NetworkErrorLogs.Add(new AsdbLogEntry { MessageId = messageId, EquipmentId = equipmentId, CameraId = cameraId });
             }
         }
 
@@ -187,7 +167,7 @@ namespace DeviceHost
         {
             lock (this)
             {
-                this.SystemErrorLogs.Add(new AsdbLogEntry { Gmt = gmt, MessageId = messageId, EquipmentId = equipmentId, CameraId = cameraId, Summertime = summertime, TimeZone = timeZone, UserName = userName });
+                this.SystemErrorLogs.Add(new AsdbLogEntry { MessageId = messageId, EquipmentId = equipmentId, CameraId = cameraId });
             }
         }
 
@@ -197,7 +177,7 @@ namespace DeviceHost
             {
                 List<int> ids;
                 this.Cameras.TryGetValue(equipmentId, out ids);
-                return new Collection<CameraModel>((ids ?? new List<int>()).Select(id => new CameraModel { CameraId = id, EquipmentId = equipmentId }).ToList());
+                return new Collection<CameraModel>((ids ?? new List<int>()).Select(id => new CameraModel { CameraId = id }).ToList());
             }
         }
 

@@ -2,11 +2,11 @@
 // 127.0.0.1 that answers the CGI paths of the library's CGI table (src/FW/CgiLib/CgiTable.xml) from its own state.
 //
 // API (in-process, for tests, the example and other stand-ins):
-//   var dev = new DeviceServer(new DeviceIdentity { Kind = DeviceKind.Camera, Mac = "00-80-45-12-34-56",
+//   var dev = new DeviceServer(new DeviceIdentity { Mac = "00-80-45-12-34-56",
 //                                                   Name = "WV-S1136", Version = "2.10" });   // optional 2nd arg: port
 //   dev.Start();  int port = dev.Port;   ...   dev.Stop();      // Stop = device down (connection refused);
 //                                                              // Start() again brings it back on the same port.
-//   dev.Identity            who it is: kind, MAC, NAME, VERSION, credentials (UserName/Password, Digest), GetInfo
+//   dev.Identity            who it is: MAC, NAME, VERSION, credentials (UserName/Password, Digest), GetInfo
 //                           extras (Info), capability keys (Capability, RecCapability), channel count, settings.
 //   dev.State               what the control CGIs changed (alarm, error, manual alarms, SD recording, privacy, auto
 //                           start, JPEG quality, stream modes, internet mode, log-on UIDs, logs, secure info ...).
@@ -31,17 +31,6 @@ using System.Threading;
 
 namespace DeviceHost
 {
-    /// <summary>Kind of device the server plays.</summary>
-    public enum DeviceKind
-    {
-        Camera,
-        Recorder,
-        Encoder,
-        Decoder,
-        NetworkMic,
-        CalServer
-    }
-
     /// <summary>Hook: every class of this assembly implementing it registers extra handlers on each new device.</summary>
     public interface IDeviceHandlers
     {
@@ -120,12 +109,6 @@ namespace DeviceHost
         public static DeviceReply Code(int status)
         {
             return new DeviceReply { Status = status };
-        }
-
-        /// <summary>Body as UTF-8 text.</summary>
-        public string BodyText
-        {
-            get { return Encoding.UTF8.GetString(this.Body ?? new byte[0]); }
         }
     }
 

@@ -6,7 +6,6 @@ namespace DeviceHost
     /// <summary>Who the device is; given at start.</summary>
     public class DeviceIdentity
     {
-        public DeviceKind Kind { get; set; } = DeviceKind.Camera;
         public string Mac { get; set; } = "00-80-45-00-00-01";
         public string Name { get; set; } = "WV-S1136";
         public string Version { get; set; } = "2.10";

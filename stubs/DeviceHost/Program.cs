@@ -25,13 +25,13 @@ namespace DeviceHost
                 switch (name)
                 {
                     case "camera":
-                        camera = new DeviceServer(new DeviceIdentity { Kind = DeviceKind.Camera }, port);
+                        camera = new DeviceServer(new DeviceIdentity(), port);
                         camera.Start();
                         stops.Add(camera.Stop);
                         port = camera.Port;
                         break;
                     case "recorder":
-                        var recorder = new DeviceServer(new DeviceIdentity { Kind = DeviceKind.Recorder, Name = "WJ-NX400", Mac = "00-80-45-00-00-02", Version = "3.00" }, port);
+                        var recorder = new DeviceServer(new DeviceIdentity { Name = "WJ-NX400", Mac = "00-80-45-00-00-02", Version = "3.00" }, port);
                         if (camera == null)
                         {
                             camera = new DeviceServer(new DeviceIdentity());

@@ -31,17 +31,6 @@ namespace Lorvolin.Bus.Asx.FW.DateLib
         public bool Summertime { get; private set; }
 
         /// <summary>
-        /// 現地時刻 (GMT + タイムゾーン + サマータイム1時間)
-        /// </summary>
-        public DateTime LocalTime
-        {
-            get
-            {
-                return DateTime.SpecifyKind(this.Gmt.AddMinutes(this.TimeZone + (this.Summertime ? 60 : 0)), DateTimeKind.Unspecified);
-            }
-        }
-
-        /// <summary>
         /// 端末の現在時刻
         /// </summary>
         public static AsDateTime FromNow()

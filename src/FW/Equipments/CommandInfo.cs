@@ -9,19 +9,17 @@ namespace Lorvolin.Bus.Asx.FW.Equipments
     {
         private readonly CommandStatus _commandStatus;
         private readonly ICommand _command;
-        private readonly object _result;
 
         /// <summary>
         /// コンストラクタ
         /// </summary>
         /// <param name="commandStatus">コマンドの状態</param>
         /// <param name="command">コマンド部品 (不明なコマンドは null)</param>
-        /// <param name="result">結果</param>
+        /// <param name="result">結果 (保持しない)</param>
         public CommandInfo(CommandStatus commandStatus, ICommand command, object result)
         {
             this._commandStatus = commandStatus;
             this._command = command;
-            this._result = result;
         }
 
         /// <summary>コマンドの状態</summary>
@@ -34,12 +32,6 @@ namespace Lorvolin.Bus.Asx.FW.Equipments
         public ICommand Command
         {
             get { return this._command; }
-        }
-
-        /// <summary>結果</summary>
-        public object Result
-        {
-            get { return this._result; }
         }
     }
 }

@@ -121,21 +121,6 @@ namespace Lorvolin.Bus.Asx.FW.Equipments
         }
 
         /// <summary>
-        /// 機器の登録を外す
-        /// </summary>
-        /// <param name="equipmentId">機器ID</param>
-        public void RemoveEquipment(int equipmentId)
-        {
-            APLog.Print("Equipments", APLog.LogLevel.DEBUG, "EquipmentManager.RemoveEquipment() " + equipmentId);
-
-            lock (this._lock)
-            {
-                this._equipments.Remove(equipmentId);
-                this._cameraKeys.RemoveAll(key => key.EquipmentId == equipmentId);
-            }
-        }
-
-        /// <summary>
         /// 登録した機器の情報を取得する (登録の無い機器は null)
         /// </summary>
         /// <param name="equipmentId">機器ID</param>
@@ -145,20 +130,6 @@ namespace Lorvolin.Bus.Asx.FW.Equipments
         {
             IEquipment equipment = this.FindEquipment(equipmentId);
             return equipment == null ? null : equipment.GetInfo(name, additionalInfo);
-        }
-
-        /// <summary>
-        /// 登録した機器のコマンド情報を取得する (登録の無い機器は Unknown)
-        /// </summary>
-        /// <param name="equipmentId">機器ID</param>
-        /// <param name="name">コマンド名</param>
-        /// <param name="queryParameter">コマンドパラメータ</param>
-        public CommandInfo QueryCommand(int equipmentId, string name, IQueryParameter queryParameter)
-        {
-            IEquipment equipment = this.FindEquipment(equipmentId);
-            return equipment == null
-                ? new CommandInfo(CommandStatus.Unknown, null, null)
-                : equipment.QueryCommand(name, queryParameter);
         }
 
         /// <summary>

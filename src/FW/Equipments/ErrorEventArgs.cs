@@ -12,18 +12,13 @@ namespace Lorvolin.Bus.Asx.FW.Equipments
         /// コンストラクタ
         /// </summary>
         /// <param name="messageId">メッセージID</param>
-        /// <param name="time">発生日時</param>
-        public ErrorEventArgs(string messageId, AsDateTime time)
+        public ErrorEventArgs(string messageId)
         {
             this.MessageId = messageId;
-            this.Time = time;
         }
 
         /// <summary>メッセージID</summary>
         public string MessageId { get; private set; }
-
-        /// <summary>発生日時</summary>
-        public AsDateTime Time { get; private set; }
 
         /// <summary>メッセージ表示可変長句パラメータ</summary>
         public object[] MessageArgs { get; set; }
@@ -41,9 +36,9 @@ namespace Lorvolin.Bus.Asx.FW.Equipments
         /// <param name="cameraId">カメラID</param>
         /// <param name="messageId">メッセージID</param>
         /// <param name="status">ネットワーク障害通知の状態</param>
-        /// <param name="time">発生日時</param>
+        /// <param name="time">発生日時 (保持しない)</param>
         public NetworkErrorEventArgs(int equipmentId, int cameraId, string messageId, NetworkErrorStatus status, AsDateTime time)
-            : base(messageId, time)
+            : base(messageId)
         {
             this.EquipmentId = equipmentId;
             this.CameraId = cameraId;

@@ -19,13 +19,13 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments
         /// <param name="macAddress">MACアドレス</param>
         /// <param name="name">製品名 (NAME)</param>
         /// <param name="version">バージョン</param>
-        /// <param name="version2">バージョン (表示用)</param>
-        /// <param name="imageConversionSetting">画像変換設定 (魚眼4ストリーム, クロップ, マルチセンサー)</param>
-        /// <param name="productNameAlt">代替製品名 (PRODUCT_NAME_ALT)</param>
-        /// <param name="freeLicenseFlag">AI Privacy Guard がフリーライセンスで動いているか (1)</param>
+        /// <param name="version2">バージョン (表示用) (保持しない)</param>
+        /// <param name="imageConversionSetting">画像変換設定 (魚眼4ストリーム, クロップ, マルチセンサー) (保持しない)</param>
+        /// <param name="productNameAlt">代替製品名 (PRODUCT_NAME_ALT) (保持しない)</param>
+        /// <param name="freeLicenseFlag">AI Privacy Guard がフリーライセンスで動いているか (1) (保持しない)</param>
         /// <param name="functionKeys">ONの機能キー (FUNCTION*)</param>
         /// <param name="browser">視聴方法 (0 ビューア, 1 ブラウザ, 2 SIP)</param>
-        /// <param name="extApps">拡張アプリ (EXTAPP*)</param>
+        /// <param name="extApps">拡張アプリ (EXTAPP*) (保持しない)</param>
         /// <param name="maxFps">最大表示フレームレート</param>
         public GetInfoItem(string macAddress, string name, string version, string version2, bool imageConversionSetting,
             string productNameAlt, int freeLicenseFlag, string[] functionKeys, int browser, string[] extApps, int maxFps)
@@ -33,13 +33,8 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments
             this.MacAddress = macAddress;
             this.Name = name;
             this.Version = version;
-            this.Version2 = version2;
-            this.ImageConversionSetting = imageConversionSetting;
-            this.ProductNameAlt = productNameAlt;
-            this.FreeLicenseFlag = freeLicenseFlag;
             this.FunctionKeys = functionKeys;
             this.Browser = browser;
-            this.ExtApps = extApps;
             this.MaxFps = maxFps;
         }
 
@@ -52,26 +47,11 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments
         /// <summary>バージョン</summary>
         public string Version { get; private set; }
 
-        /// <summary>バージョン (表示用)</summary>
-        public string Version2 { get; private set; }
-
-        /// <summary>画像変換設定</summary>
-        public bool ImageConversionSetting { get; private set; }
-
-        /// <summary>代替製品名</summary>
-        public string ProductNameAlt { get; private set; }
-
-        /// <summary>フリーライセンスフラグ</summary>
-        public int FreeLicenseFlag { get; private set; }
-
         /// <summary>ONの機能キー</summary>
         public string[] FunctionKeys { get; private set; }
 
         /// <summary>視聴方法 (0 ビューア, 1 ブラウザ, 2 SIP)</summary>
         public int Browser { get; private set; }
-
-        /// <summary>拡張アプリ</summary>
-        public string[] ExtApps { get; private set; }
 
         /// <summary>最大表示フレームレート</summary>
         public int MaxFps { get; private set; }

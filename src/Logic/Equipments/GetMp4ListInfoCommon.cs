@@ -43,7 +43,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments
         }
 
         /// <summary>
-        /// ファイルを追加する
+        /// ファイルを追加する (ファイル名だけ保持する)
         /// </summary>
         public bool AddRecord(string fileTime, string eventType, string channel, string fileName, string linkKind)
         {
@@ -51,7 +51,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments
             {
                 return false;
             }
-            this.Records.Add(new Mp4ListRecord(fileTime, eventType, channel, fileName, linkKind));
+            this.Records.Add(new Mp4ListRecord(fileName));
             return true;
         }
     }
@@ -61,28 +61,12 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments
     /// </summary>
     public class Mp4ListRecord
     {
-        public Mp4ListRecord(string fileTime, string eventType, string channel, string fileName, string linkKind)
+        public Mp4ListRecord(string fileName)
         {
-            this.FileTime = fileTime;
-            this.EventType = eventType;
-            this.Channel = channel;
             this.FileName = fileName;
-            this.LinkKind = linkKind;
         }
-
-        /// <summary>録画時刻</summary>
-        public string FileTime { get; private set; }
-
-        /// <summary>イベント種別</summary>
-        public string EventType { get; private set; }
-
-        /// <summary>チャンネル</summary>
-        public string Channel { get; private set; }
 
         /// <summary>ファイル名</summary>
         public string FileName { get; private set; }
-
-        /// <summary>種類 (ファイル名の拡張子直前の文字: L 通常, A アラーム)</summary>
-        public string LinkKind { get; private set; }
     }
 }

@@ -47,7 +47,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments
         }
 
         /// <summary>
-        /// 録画を追加する
+        /// 録画を追加する (サマータイムとSDスロットは保持しない)
         /// </summary>
         public bool AddRecord(string dataFrom, string dataTo, string summerTime, string fileName, string eventType, string recTime, string device)
         {
@@ -55,7 +55,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments
             {
                 return false;
             }
-            this.Records.Add(new RecSeqRecord(dataFrom, dataTo, summerTime, fileName, eventType, recTime, device));
+            this.Records.Add(new RecSeqRecord(dataFrom, dataTo, fileName, eventType, recTime));
             return true;
         }
     }
@@ -65,15 +65,13 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments
     /// </summary>
     public class RecSeqRecord
     {
-        public RecSeqRecord(string dataFrom, string dataTo, string summerTime, string fileName, string eventType, string recTime, string device)
+        public RecSeqRecord(string dataFrom, string dataTo, string fileName, string eventType, string recTime)
         {
             this.DataFrom = dataFrom;
             this.DataTo = dataTo;
-            this.SummerTime = summerTime;
             this.FileName = fileName;
             this.EventType = eventType;
             this.RecTime = recTime;
-            this.Device = device;
         }
 
         /// <summary>開始</summary>
@@ -81,9 +79,6 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments
 
         /// <summary>終了</summary>
         public string DataTo { get; private set; }
-
-        /// <summary>サマータイム</summary>
-        public string SummerTime { get; private set; }
 
         /// <summary>ファイル名</summary>
         public string FileName { get; private set; }
@@ -93,8 +88,5 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments
 
         /// <summary>録画時間</summary>
         public string RecTime { get; private set; }
-
-        /// <summary>SDスロット</summary>
-        public string Device { get; private set; }
     }
 }

@@ -41,7 +41,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments
         /// <summary>Turns to the given pan/tilt.</summary>
         public void StartPanTilt(string host, int x, int y)
         {
-            this.Move(host, p => { p.Pan = 0; p.Tilt = 0; p.Moving = true; }, x, y);
+            this.Move(host, p => { p.Pan = 0; p.Tilt = 0; }, x, y);
         }
 
         public void PanTiltUp(string host) { this.Move(host, null, 0, Step); }
@@ -53,10 +53,10 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments
         public void PanTiltLeftDown(string host) { this.Move(host, null, -Step, -Step); }
         public void PanTiltRightDown(string host) { this.Move(host, null, Step, -Step); }
 
-        /// <summary>Stops moving.</summary>
+        /// <summary>Stops moving (the mount keeps its position).</summary>
         public void Stop(string host)
         {
-            this.Move(host, p => p.Moving = false, 0, 0);
+            this.Move(host, null, 0, 0);
         }
 
         public void ZoomWide(string host) { this.Move(host, p => p.Zoom = Math.Max(1, p.Zoom - 1), 0, 0); }
@@ -106,10 +106,6 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments
                 {
                     change(position);
                 }
-                else
-                {
-                    position.Moving = true;
-                }
                 position.Pan = ((position.Pan + pan) % 360 + 360) % 360;
                 position.Tilt = Math.Max(-90, Math.Min(90, position.Tilt + tilt));
             }
@@ -136,7 +132,6 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments
         public int Pan { get; set; }
         public int Tilt { get; set; }
         public int Zoom { get; set; }
-        public bool Moving { get; set; }
 
         internal SwivelPosition Copy()
         {

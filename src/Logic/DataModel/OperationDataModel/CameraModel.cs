@@ -10,8 +10,5 @@ namespace Lorvolin.Bus.Asx.Logic.DataModel.OperationDataModel
     {
         /// <summary>カメラID</summary>
         public int CameraId { get; set; }
-
-        /// <summary>親機器ID</summary>
-        public int EquipmentId { get; set; }
     }
 }
