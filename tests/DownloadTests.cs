@@ -187,7 +187,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
             ICameraFtpDownload http = this.Download(Http, "wrong");
             http.StartFTPDownload(new Collection<string> { "201_20240115130000_A.mp4" }, this._out, false, false, null, 0);
             this.WaitFinal();
-            Assert.Equal(CameraDownloadStatus.Error, this._events.Last().Status);
+            Assert.Equal(new[] { CameraDownloadStatus.Start, CameraDownloadStatus.Error }, this._events.Select(e => e.Status).OrderBy(s => s).ToArray());
             Assert.Empty(Directory.GetFiles(this._out));
         }
 
@@ -255,6 +255,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
         {
             Pump(() => this._final != null, 10000);
             Assert.NotNull(this._final);
+            Pump(() => false, 100);
         }
 
         /// <summary>Runs the test thread's message loop (the components raise their events through it).</summary>
