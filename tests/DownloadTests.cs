@@ -253,8 +253,8 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
 
         private void WaitFinal()
         {
-            Pump(() => this._final != null, 10000);
-            Assert.NotNull(this._final);
+            Pump(() => this._final != null, 30000);
+            Assert.True(this._final != null, "no final event; events: " + string.Join(", ", this._events.Select(e => e.Status + " " + e.FileName)));
             Pump(() => false, 100);
         }
 

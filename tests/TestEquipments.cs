@@ -3,6 +3,12 @@ using DeviceHost;
 using Lorvolin.Bus.Asx.FW.CgiLib;
 using Lorvolin.Bus.Asx.FW.Equipments;
 using Lorvolin.Bus.Asx.Logic.ASDBRemoteObject;
+using Xunit;
+
+// One test class at a time: the components raise their events through hidden controls on the test's thread, Mono's
+// WinForms driver serves the windows of every thread from one X connection, and some tests hold device requests open
+// on the shared thread pool that the device stand-ins and the components also use.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
 {
