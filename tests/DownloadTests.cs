@@ -244,6 +244,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
 
         private ICameraFtpDownload Download(string catalog, string password = "password", DeviceServer device = null)
         {
+            Application.DoEvents(); // takes what earlier tests left in this thread's queue: Mono reorders a full queue when it grows
             var camera = new TestCamera(907, device ?? this._sd.Camera, catalog, password);
             var download = (ICameraFtpDownload)camera.QueryCommand("Download", null).Command;
             download.DownloadEvent += (s, e) => this._events.Add(e);
