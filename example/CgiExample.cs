@@ -12,7 +12,8 @@ namespace Example
 {
     /// <summary>
     /// The CGI layer and GetInfo against the device stand-in (started in-process on free ports): a capability query,
-    /// a stream-mode change, an alarm reset, and the catalog information of a camera and of a camera behind a recorder.
+    /// a stream-mode change, an alarm reset, the catalog information of a camera and of a camera behind a recorder, and
+    /// the information of a POS server through the POS plug-in.
     /// </summary>
     public static class CgiExample
     {
@@ -25,9 +26,11 @@ namespace Example
                 Info = new Dictionary<string, string> { { "FUNCTION1", "ON" }, { "BROWSER", "0" }, { "Maxfps", "30" } }
             });
             var recorder = new DeviceServer(new DeviceIdentity { Name = "WJ-NX400", Mac = "00-80-45-00-00-02", Version = "3.00" });
+            var pos = new DeviceServer(new DeviceIdentity { Name = "POS-TDB1", Mac = "00-80-45-00-00-09", Version = "1.00" });
             recorder.AttachCamera(1, camera);
             camera.Start();
             recorder.Start();
+            pos.Start();
             try
             {
                 SecureString password = Credentials.Secure("password");
@@ -56,11 +59,14 @@ namespace Example
 
                 Print("catalog info of the camera", GetInfoCgiSender.Instance.SendGetInfoCgi(cameraConn, EquipmentHardwareType.Camera));
                 Print("catalog info of the camera on recorder ch 1", GetInfoCgiSender.Instance.SendGetInfoCgi(recorderConn, EquipmentHardwareType.Camera, 1));
+                var posConn = new HttpConnection("127.0.0.1", pos.Port, null, 0, false, "admin", password, false, HttpConnection.AuthenticationType.basic, false);
+                Print("POS info through the POS plug-in, server 127.0.0.1:" + pos.Port, GetInfoCgiSender.Instance.SendGetInfoCgi(posConn, EquipmentHardwareType.POS));
                 Console.WriteLine("  catalog WV-S1136 2.10: default compression " + CatalogInfoCommon.GetDefaultCompressType("WV-S1136", "2.10")
                     + ", max streams " + CameraInfoCommon.GetMaxStreamCount("WV-S1136", "WV-S1136", "WV-S1136", "2.10"));
             }
             finally
             {
+                pos.Stop();
                 recorder.Stop();
                 camera.Stop();
             }

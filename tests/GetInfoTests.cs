@@ -120,12 +120,21 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
         }
 
         [Fact]
-        public void GetInfo_OfPos_WithoutThePluginSaysSo()
+        public void GetInfo_OfPos_AsksTheServerThroughThePlugin()
         {
-            var conn = new HttpConnection("127.0.0.1", 1, null, 0, false, "admin", TestDevices.Secure("x"), false, HttpConnection.AuthenticationType.basic, false);
-            GetInfoData data = GetInfoCgiSender.Instance.SendGetInfoCgi(conn, EquipmentHardwareType.POS);
-            Assert.Equal(CatalogInfoCallCgiResult.OtherError, data.Result);
-            Assert.Null(data.Item);
+            using (DeviceServer server = TestDevices.Start(new DeviceIdentity { Mac = "00-80-45-00-00-09", Name = "POS-TDB1", Version = "1.00" }))
+            {
+                GetInfoData data = GetInfoCgiSender.Instance.SendGetInfoCgi(TestDevices.Connect(server), EquipmentHardwareType.POS);
+                Assert.Equal(CatalogInfoCallCgiResult.Ok, data.Result);
+                Assert.Equal("POS-TDB1", data.Item.Name);
+                Assert.Equal(CatalogInfoCallCgiResult.AuthorityAccountMismatch,
+                    GetInfoCgiSender.Instance.SendGetInfoCgi(TestDevices.Connect(server, "wrong"), EquipmentHardwareType.POS).Result);
+
+                server.Stop();
+                data = GetInfoCgiSender.Instance.SendGetInfoCgi(TestDevices.Connect(server), EquipmentHardwareType.POS);
+                Assert.Equal(CatalogInfoCallCgiResult.OtherError, data.Result);
+                Assert.Null(data.Item);
+            }
         }
 
         [Fact]
