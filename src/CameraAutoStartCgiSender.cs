@@ -118,6 +118,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
             catch (WebException ex)
             {
                 APLog.Print("Common", APLog.LogLevel.Info, "CameraAutoStartCgiSender.SendCgi() ★WebException ex=" + ex.Message);
+                retValue = false;
             }
 
             return retValue;

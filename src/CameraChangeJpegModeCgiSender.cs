@@ -105,6 +105,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
             catch (WebException ex)
             {
                 APLog.Print("Common", APLog.LogLevel.Info, "CameraChangeJpegModeCgiSender.SendCgi() ★WebException ex=" + ex.Message);
+                retValue = false;
             }
 
             return retValue;

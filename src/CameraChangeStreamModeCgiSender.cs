@@ -217,6 +217,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
             catch (WebException ex)
             {
                 APLog.Print("Common", APLog.LogLevel.Info, "CameraChangeStreamModeCgiSender.SendCgi() ★WebException ex=" + ex.Message);
+                retValue = false;
             }
 
             return retValue;

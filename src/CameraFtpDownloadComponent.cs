@@ -99,6 +99,10 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
             {
                 //処理なし
             }
+            if (this._eventCtrl != null)
+            {
+                this._eventCtrl.Dispose();
+            }
         }
         #endregion
 
@@ -408,6 +412,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                                 // リトライ回数超え。ダウンロードエラー
                                 APLog.Print("Common", APLog.LogLevel.Info, "CameraFtpDownloadComponent ダウンロードエラー");
                                 successCode = CameraDownloadStatus.DownloadError;
+                                DeleteFile(saveFileName[i]);
                                 break;
                             }
                         } 
@@ -415,6 +420,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                         {
                             APLog.Print("Common", APLog.LogLevel.Info, "CameraFtpDownloadComponent Exception ダウンロードエラー：" + ex);
                             successCode = CameraDownloadStatus.DownloadError;
+                            DeleteFile(saveFileName[i]);
                             break;
                         }
                     }

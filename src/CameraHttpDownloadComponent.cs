@@ -710,7 +710,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                     // 共有メモリからUIDを設定
                     if (!GetCameraUid(mutex, shareMemName, out uid))
                     {
-                        result = false;
+                        return false;
                     }
                     // カメラにCGI送信して、カメラロック
                     CgiSender.Instance.CallCgi(httpCon, "SD_Search_Result_Http_Set_UID_CapabilityCamera"

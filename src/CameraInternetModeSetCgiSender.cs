@@ -79,6 +79,7 @@ namespace  Lorvolin.Bus.Asx.Logic.Equipments.Common
 			catch (WebException exp)
 			{
 				FW.APLogLib.APLog.Print(FW.APLogLib.APLog.LogFunction.Common, FW.APLogLib.APLog.LogLevel.Normal, "CameraInternetModeSetCgiSender.SendCgi() ★WebException ex=" + exp.Message);
+				result = false;
 			}
 			return result;
 		}

@@ -236,8 +236,8 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
             string[] keyValSplit = { "=" };
             foreach (string sTmp in cgiRetStr.Split(cgiSplit, StringSplitOptions.RemoveEmptyEntries))
             {
-                string[] aKeyVal = sTmp.Split(keyValSplit, StringSplitOptions.RemoveEmptyEntries);
-                if (2 <= aKeyVal.Length)
+                string[] aKeyVal = sTmp.Split(keyValSplit, 2, StringSplitOptions.RemoveEmptyEntries);
+                if (2 <= aKeyVal.Length && !aDic.ContainsKey(aKeyVal[0].Trim()))
                 {
                     aDic.Add(aKeyVal[0].Trim(), aKeyVal[1].Trim());
                 }
@@ -258,10 +258,10 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
             if (macAddress.Length == 17)
             {
                 int index = 2;
-                for (index = 2; index < macAddress.Length; index += 3)
+                for (index = 2; index <= macAddress.Length; index += 3)
                 {
-                    // MACアドレス形式形式
-                    if (macAddress[index] != '-')
+                    // MACアドレス形式形式 (最後のオクテットは区切り無し)
+                    if (index < macAddress.Length && macAddress[index] != '-')
                     {
                         // 未入力等
                         break;
@@ -289,7 +289,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                         }
                     }
                 }
-                if (index >= macAddress.Length)
+                if (index > macAddress.Length)
                 {
                     isOkMacAddress = true;
                 }

@@ -314,7 +314,8 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
 				}
 				finally
 				{
-					if (streamBuffer != null)
+					// ストリームから作成したBitmapは使用中ストリームを開いたままにする必要があるため, 作成できなかった場合のみ閉じる
+					if (streamBuffer != null && image == null)
 					{
 						streamBuffer.Close();
 						streamBuffer = null;

@@ -395,6 +395,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 if (!string.IsNullOrEmpty(_proxyName))
                 {
                     System.Net.IPAddress proxyIpAddress;
+                    this._convertedProxyName = _proxyName;
                     if (System.Net.IPAddress.TryParse(_proxyName, out proxyIpAddress).Equals(false))
                     {
                         System.Net.IPAddress proxyIpList = System.Net.Dns.GetHostEntry(_proxyName).AddressList[0];

@@ -137,8 +137,8 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
             string[] lines = cgiRetStr.Split(stringSeparators, StringSplitOptions.RemoveEmptyEntries);
             foreach (string line in lines)
             {
-                string[] terms = line.Split(stringSeparators2, StringSplitOptions.RemoveEmptyEntries);
-                if (2 <= terms.Length)
+                string[] terms = line.Split(stringSeparators2, 2, StringSplitOptions.RemoveEmptyEntries);
+                if (2 <= terms.Length && !valuesTable.ContainsKey(terms[0].Trim()))
                 {
                     valuesTable.Add(terms[0].Trim(), terms[1].Trim());
                 }
@@ -404,9 +404,9 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
             if (macAddress.Length == 17)
             {
                 int idx = 2;
-                for (; idx < macAddress.Length; idx += 3)
+                for (; idx <= macAddress.Length; idx += 3)
                 {
-                    if (macAddress[idx] != '-')
+                    if (idx < macAddress.Length && macAddress[idx] != '-')
                     {
                         break;
                     }
@@ -431,7 +431,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                     }
                 }
 
-                if (macAddress.Length <= idx)
+                if (macAddress.Length < idx)
                 {
                     ret = true;
                 }
@@ -523,8 +523,8 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
             string[] lines = cgiRetStr.Split(stringSeparators, StringSplitOptions.RemoveEmptyEntries);
             foreach (string line in lines)
             {
-                string[] terms = line.Split(stringSeparators2, StringSplitOptions.RemoveEmptyEntries);
-                if (2 <= terms.Length)
+                string[] terms = line.Split(stringSeparators2, 2, StringSplitOptions.RemoveEmptyEntries);
+                if (2 <= terms.Length && !valuesTable.ContainsKey(terms[0].Trim()))
                 {
                     valuesTable.Add(terms[0].Trim(), terms[1].Trim());
                 }

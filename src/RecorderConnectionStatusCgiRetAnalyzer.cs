@@ -62,12 +62,16 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common {
             if ((-1 != _iKeyPos) && (0 < _iKeyWordLen)) {
                 _strCGIRet = _strCGIRet.Substring(_iKeyPos + _iKeyWordLen);
                 int _iEndPos = _strCGIRet.IndexOf(KeyWordEnd);
-                if ((0 < _iEndPos) && (-1 != _iEndPos)) {
+                if (-1 == _iEndPos) {
+                    // 最終項目(改行なし)
+                    _iEndPos = _strCGIRet.Length;
+                }
+                if (0 < _iEndPos) {
                     info = int.Parse(_strCGIRet.Substring(0, _iEndPos));
                     return true;
                 }
                 info = 0;
-                return true;
+                return false;
             }
             return false;
         }

@@ -1,7 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
 using System.Security;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Threading;
 using DeviceHost;
 using Lorvolin.Bus.Asx.FW.CgiLib;
 using Lorvolin.Bus.Asx.FW.Equipments;
@@ -162,7 +168,52 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
                 Assert.False(CameraAutoStartCgiSender.SendCgi("127.0.0.1", camera.Port, "admin", TestDevices.Secure("wrong"),
                     CompressType.CompressType_MPEG4, StreamType.StreamTypeVideoStream1, null, 0, false, false, auth));
                 Assert.False(camera.State.AutoStart.ContainsKey("mpeg4/1"));
+
+                camera.Stop();
+                Assert.False(CameraAutoStartCgiSender.SendCgi("127.0.0.1", camera.Port, "admin", pw, CompressType.CompressType_H264,
+                    StreamType.StreamTypeVideoStream2, null, 0, false, false, auth));
+                Assert.False(CameraChangeJpegModeCgiSender.SendCgi("127.0.0.1", camera.Port, "admin", pw, null, 0, false, 7, 3, false, auth));
+                Assert.False(CameraChangeStreamModeCgiSender.SendCgi("127.0.0.1", camera.Port, "admin", pw, CompressType.CompressType_MPEG4,
+                    StreamType.StreamTypeVideoStream1, null, 0, false, 1, 2048, 1920, "FQ", 15, false, auth));
+                Assert.False(CameraInternetModeSetCgiSender.SendCgi("127.0.0.1", camera.Port, "admin", pw, CompressType.H265,
+                    StreamType.STREAM_TYPE_3, null, 0, false, false, auth));
             }
+        }
+
+        [Fact]
+        public void Https_CertificateOfAnUntrustedIssuer_IsRefusedBeforeTheRequest()
+        {
+            // A device certificate for 127.0.0.1 (valid dates, matching name) that no trusted root has issued.
+            var certificate = new X509Certificate2(File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "device.pfx")), "");
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            bool requestRead = false;
+            var device = new Thread(() =>
+            {
+                try
+                {
+                    using (TcpClient client = listener.AcceptTcpClient())
+                    using (var tls = new SslStream(client.GetStream()))
+                    {
+                        tls.AuthenticateAsServer(certificate);
+                        requestRead = tls.Read(new byte[4096], 0, 4096) > 0;
+                        byte[] reply = Encoding.ASCII.GetBytes("HTTP/1.1 204 No Content\r\nConnection: close\r\n\r\n");
+                        tls.Write(reply, 0, reply.Length);
+                    }
+                }
+                catch (IOException)
+                {
+                }
+            });
+            device.Start();
+            var conn = new HttpConnection("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port, null, 0, false, "admin",
+                TestDevices.Secure("password"), true, HttpConnection.AuthenticationType.basic, false);
+
+            var ex = Assert.Throws<WebException>(() => CgiSender.Instance.CallCgi(conn, "Recorder_HealthCheck_Cgi", CgiSender.GetRandomValue));
+            Assert.Equal((int)CgiHelper.WebExceptionErrorCode.SSLErrorCertificate, ex.Data["errcode"]);
+            device.Join(10000);
+            listener.Stop();
+            Assert.False(requestRead);
         }
 
         [Theory]

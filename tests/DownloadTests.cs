@@ -154,6 +154,10 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
             var settings = new Dictionary<string, string>();
             Assert.Equal(HttpStatusCode.OK, download.GetSetData(ref settings, out int error));
             Assert.Equal("540 Entrance", settings["TIMEZONE"] + " " + settings["CAMERA_TITLE"]);
+            this._sd.Camera.State.Settings["TIMEZONE"] = "53";
+            Assert.Equal(HttpStatusCode.OK, download.GetSetData(ref settings, out error));
+            this._sd.Camera.State.Settings["TIMEZONE"] = "63";
+            Assert.Equal("390", settings["TIMEZONE"]);
         }
 
         [Theory]

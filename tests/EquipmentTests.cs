@@ -91,6 +91,14 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
         }
 
         [Fact]
+        public void ConvertHostNameToIpAddress_KeepsHostAndProxyGivenAsIpAddresses()
+        {
+            var camera = new TestCamera(512, this._cameraDevice) { Proxy = "127.0.0.2" };
+            Assert.True(camera.ConvertHostNameToIpAddress());
+            Assert.Equal("127.0.0.1 127.0.0.2", camera.ConvertedHostName + " " + camera.ConvertedProxyName);
+        }
+
+        [Fact]
         public void DeviceKnownDown_NoCgiIsSent()
         {
             var recorder = new TestRecorder(506, this._recorderDevice) { Uid = "0123abcd", HealthCheckResult = HealthCheckStatus.NET_ERR };

@@ -57,6 +57,10 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
 
                 Assert.Equal(CatalogInfoCallCgiResult.NotFound,
                     GetInfoCgiSender.Instance.SendGetInfoCgi(TestDevices.Connect(recorder), EquipmentHardwareType.Camera, 3).Result);
+
+                camera.AddHandler("/cgi-bin/getinfo", r => DeviceReply.Text("MAC=00-80-45-AB-CD-EF\r\nNAME=WV-X1551\r\nVERSION=1.5\r\nNAME=WV-X1551\r\n"));
+                Assert.Equal(CatalogInfoCallCgiResult.Check,
+                    GetInfoCgiSender.Instance.SendGetInfoCgi(TestDevices.Connect(recorder), EquipmentHardwareType.Camera, 2).Result);
             }
         }
 

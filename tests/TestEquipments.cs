@@ -37,6 +37,11 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
             set { this._mikami = value; }
         }
 
+        public string Proxy
+        {
+            set { this._proxyName = value; }
+        }
+
         public HttpConnection Connection()
         {
             return new HttpConnection(this._hostName, this._httpPort, null, 0, false, this._userName, this._password, this.SslFlag, this._authentication, false);

@@ -255,7 +255,7 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
         }
 
         /// <summary>
-        /// 機器の証明書を調べ, 受け入れるなら 0, 拒否するなら errcode を返す (自己署名の証明書は受け入れる)。
+        /// 機器の証明書を調べ, 受け入れるなら 0, 拒否するなら errcode を返す (信頼された証明書チェーンのものだけを受け入れる)。
         /// 期限が近ければ接続先の UntilCertificateExpirationDate に期限を入れる。
         /// </summary>
         private static int CheckCertificate(HttpConnection conn, X509Certificate certificate, SslPolicyErrors errors)
@@ -273,6 +273,10 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
             if ((errors & SslPolicyErrors.RemoteCertificateNameMismatch) != 0)
             {
                 return ErrCodeNameMismatch;
+            }
+            if ((errors & SslPolicyErrors.RemoteCertificateChainErrors) != 0)
+            {
+                return (int)CgiHelper.WebExceptionErrorCode.SSLErrorCertificate;
             }
             int noticeDays = ConstantManager.Instance.GetAsInt("CertificateExpirationNoticeDays");
             conn.UntilCertificateExpirationDate = certificate2.NotAfter <= now.AddDays(noticeDays) ? certificate2.NotAfter : (DateTime?)null;
