@@ -400,7 +400,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                         return;
                     }
                 }
-                SearchResultCollection gsf = GetSearchResultCollection(mDrctEntry, "(" + _SEARCH_NAME + groups[0].Replace("CN=", "") + ")");
+                SearchResultCollection gsf = GetSearchResultCollection(mDrctEntry, "(distinguishedName=" + EscapeFilterValue(groupName) + ")");
                 if (gsf != null && gsf.Count > 0)
                 {
                     SearchResult group = gsf[0];
@@ -435,9 +435,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                         groupList.Add(gdn);
                     }
 
-                    string[] gp = group.Properties["distinguishedName"][0].ToString().Split(',');
-
-                    SearchResultCollection gsp = GetSearchResultCollection(mDrctEntry, "(" + _SEARCH_NAME + gp[0].Replace("CN=", "") + ")");
+                    SearchResultCollection gsp = GetSearchResultCollection(mDrctEntry, "(distinguishedName=" + EscapeFilterValue(gdn) + ")");
                     if (gsp != null && gsp.Count > 0)
                     {
                         SearchResult g = gsp[0];
@@ -447,6 +445,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                         }
                     }
                 }
+                groupDE.Dispose();
             }
         }
         #endregion

@@ -71,9 +71,9 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 if (waitFlag == 0)
                 {
                     _thread.Join();
+                    _equipment = null;  // 終了待ちなしの場合はスレッドが参照するため保持する
                 }
 
-                _equipment = null;
                 _thread = null;
             }
         }

@@ -315,6 +315,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 if (registryKey != null)
                 {
                     path = (string)registryKey.GetValue(null);
+                    registryKey.Dispose();
                 }
             }
             catch (Exception ex)
@@ -341,6 +342,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 string strDefaultBrowser;
                 RegistryKey reg = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\Shell\Associations\UrlAssociations\http\UserChoice");
                 strDefaultBrowser = (string)reg.GetValue("ProgId");
+                reg.Dispose();
 
                 if (strDefaultBrowser.Contains(OLDEDGE))
                 {

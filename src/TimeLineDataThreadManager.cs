@@ -872,6 +872,10 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
 
                         throw;
                     }
+                    finally
+                    {
+                        CloseChannel(timeLineInfoProxyProxy);
+                    }
 
                     dbRet = tlInfoResult.Result;
 
@@ -939,6 +943,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
             APLog.Print("Equipments.Commom", APLog.LogLevel.DEBUG, "TimeLineDataThreadManager.GetTimeLineLifetime()");
 
             GetLifeTimeInfoResult LTInfoResult = new GetLifeTimeInfoResult();
+            IWcfAsDb timeLineInfoProxyProxy = null;
 
             // Wcf接続準備
             try
@@ -952,7 +957,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 myBinding.Security.Mode = SecurityMode.None;
 
                 // Proxy取得
-                IWcfAsDb timeLineInfoProxyProxy = ChannelFactory<IWcfAsDb>.CreateChannel(myBinding, myAddress);
+                timeLineInfoProxyProxy = ChannelFactory<IWcfAsDb>.CreateChannel(myBinding, myAddress);
 
                 LTInfoResult = timeLineInfoProxyProxy.GetLifeTimeInfo();
                 result = LTInfoResult.Result;
@@ -961,6 +966,10 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
             {
                 APLog.Print("Equipments.Commom", APLog.LogLevel.DEBUG, "TimeLineDataThreadManager.GetTimeLineLifetime() Error StackTarace = " + ex.StackTrace + ", Message = " + ex.Message);
                 throw;
+            }
+            finally
+            {
+                CloseChannel(timeLineInfoProxyProxy);
             }
 
             return LTInfoResult.LifeTime;
@@ -1080,7 +1089,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
             RecordTimeLineDataModel recEvent = new RecordTimeLineDataModel();
             int priority = 0;
 
-            int wTZ = int.Parse(tlInfo.Tzn);
+            int wTZ = string.IsNullOrWhiteSpace(tlInfo.Tzn) ? 0 : int.Parse(tlInfo.Tzn);  // 旧形式の情報ファイルはタイムゾーンなし（空白）
             int iTZ = wTZ / 100 * 60 + (wTZ - wTZ / 100 * 100);
 
             bool subSumerTime = tlInfo.Dst == "S" ? true : false;
@@ -1690,6 +1699,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
             APLog.Print("Equipments.Commom", APLog.LogLevel.DEBUG, "TimeLineDataThreadManager.GetTimeLineLifetime()");
 
             int ret = 0;
+            IWcfAsDb timeLineInfoProxyProxy = null;
 
             try
             {
@@ -1702,7 +1712,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 myBinding.Security.Mode = SecurityMode.None;
 
                 // Proxy取得
-                IWcfAsDb timeLineInfoProxyProxy = ChannelFactory<IWcfAsDb>.CreateChannel(myBinding, myAddress);
+                timeLineInfoProxyProxy = ChannelFactory<IWcfAsDb>.CreateChannel(myBinding, myAddress);
 
                 // ユーザ認証処理
 
@@ -1720,8 +1730,30 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 APLog.Print("Equipments.Commom", APLog.LogLevel.DEBUG, "TimeLineDataThreadManager.GetTimeLineLifetime() Error StackTarace = " + ex.StackTrace + ", Message = " + ex.Message);
                 ret = -1;
             }
+            finally
+            {
+                CloseChannel(timeLineInfoProxyProxy);
+            }
 
             return ret;
+        }
+
+        /// <summary>
+        /// チャネルを閉じる（閉じられない場合は破棄する）
+        /// </summary>
+        private static void CloseChannel(IWcfAsDb channel)
+        {
+            if (channel != null)
+            {
+                try
+                {
+                    ((ICommunicationObject)channel).Close();
+                }
+                catch (Exception)
+                {
+                    ((ICommunicationObject)channel).Abort();
+                }
+            }
         }
 
         /// <summary>
@@ -1740,11 +1772,13 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 if (ipAddress != "")
                 {
                     //Ping送信
-                    Ping objPing = new Ping();
-                    if (objPing.Send(ipAddress, 100).Status == IPStatus.Success)
+                    using (Ping objPing = new Ping())
                     {
-                        // 疎通OK
-                        ret = true;
+                        if (objPing.Send(ipAddress, 100).Status == IPStatus.Success)
+                        {
+                            // 疎通OK
+                            ret = true;
+                        }
                     }
                 }
             }

@@ -41,6 +41,43 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
             return new HttpConnection("127.0.0.1", device.Port, null, 0, false, "admin", Secure(password), ssl, authentication, false);
         }
 
+        /// <summary>
+        /// A TLS listener on 127.0.0.1 for one connection, with a device certificate (valid dates, name 127.0.0.1) that no
+        /// trusted root has issued. The function returned waits for the connection to end and tells whether a request came.
+        /// </summary>
+        public static Func<bool> StartUntrustedTls(out int port)
+        {
+            var certificate = new X509Certificate2(File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "device.pfx")), "");
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            bool requestRead = false;
+            var device = new Thread(() =>
+            {
+                try
+                {
+                    using (TcpClient client = listener.AcceptTcpClient())
+                    using (var tls = new SslStream(client.GetStream()))
+                    {
+                        tls.AuthenticateAsServer(certificate);
+                        requestRead = tls.Read(new byte[4096], 0, 4096) > 0;
+                        byte[] reply = Encoding.ASCII.GetBytes("HTTP/1.1 204 No Content\r\nConnection: close\r\n\r\n");
+                        tls.Write(reply, 0, reply.Length);
+                    }
+                }
+                catch (IOException)
+                {
+                }
+            });
+            device.Start();
+            return () =>
+            {
+                device.Join(10000);
+                listener.Stop();
+                return requestRead;
+            };
+        }
+
         public static string LogOn(HttpConnection recorder)
         {
             var logOn = (RecorderLogOnInfoData)CgiSender.Instance.CallCgi(recorder, "iPRORec_Login_Cgi", CgiSender.GetRandomValue);
@@ -183,37 +220,14 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
         [Fact]
         public void Https_CertificateOfAnUntrustedIssuer_IsRefusedBeforeTheRequest()
         {
-            // A device certificate for 127.0.0.1 (valid dates, matching name) that no trusted root has issued.
-            var certificate = new X509Certificate2(File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "device.pfx")), "");
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            bool requestRead = false;
-            var device = new Thread(() =>
-            {
-                try
-                {
-                    using (TcpClient client = listener.AcceptTcpClient())
-                    using (var tls = new SslStream(client.GetStream()))
-                    {
-                        tls.AuthenticateAsServer(certificate);
-                        requestRead = tls.Read(new byte[4096], 0, 4096) > 0;
-                        byte[] reply = Encoding.ASCII.GetBytes("HTTP/1.1 204 No Content\r\nConnection: close\r\n\r\n");
-                        tls.Write(reply, 0, reply.Length);
-                    }
-                }
-                catch (IOException)
-                {
-                }
-            });
-            device.Start();
-            var conn = new HttpConnection("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port, null, 0, false, "admin",
-                TestDevices.Secure("password"), true, HttpConnection.AuthenticationType.basic, false);
+            int port;
+            Func<bool> requestRead = TestDevices.StartUntrustedTls(out port);
+            var conn = new HttpConnection("127.0.0.1", port, null, 0, false, "admin", TestDevices.Secure("password"), true,
+                HttpConnection.AuthenticationType.basic, false);
 
             var ex = Assert.Throws<WebException>(() => CgiSender.Instance.CallCgi(conn, "Recorder_HealthCheck_Cgi", CgiSender.GetRandomValue));
             Assert.Equal((int)CgiHelper.WebExceptionErrorCode.SSLErrorCertificate, ex.Data["errcode"]);
-            device.Join(10000);
-            listener.Stop();
-            Assert.False(requestRead);
+            Assert.False(requestRead());
         }
 
         [Theory]

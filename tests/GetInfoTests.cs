@@ -1,5 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using ASM970.control.GUI.FMPanel.FaceMatching;
+using ASM970.control.GUI.FMPanel.FaceMatching.Utilitys;
 using DeviceHost;
 using Lorvolin.Bus.Asx.FW.CgiLib;
 using Lorvolin.Bus.Asx.FW.Common;
@@ -121,6 +124,13 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
                 Assert.Equal(CatalogInfoCallCgiResult.FMauthenticationDisabled, GetInfoCgiSender.Instance.SendGetInfoCgi(conn, EquipmentHardwareType.FMServer).Result);
                 Assert.Equal(1, fm.Accepted);
             }
+
+            int port;
+            Func<bool> requestRead = TestDevices.StartUntrustedTls(out port);
+            var header = new InterfaceHeader();
+            new JsonUtil().PostJson("https://127.0.0.1:" + port + "/ifurl/paraminfo", "{}", header, false);
+            Assert.Equal(FaceMatchingConst.REG_FACE_CERTIFICATION_ERROS, header.XErrorCode[0]);
+            Assert.False(requestRead());
         }
 
         [Fact]

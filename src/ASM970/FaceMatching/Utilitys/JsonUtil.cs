@@ -118,6 +118,10 @@ namespace ASM970.control.GUI.FMPanel.FaceMatching.Utilitys
             {
                 return FaceMatchingConst.REG_FACE_NAME_MISMATCH;
             }
+            if ((errors & SslPolicyErrors.RemoteCertificateChainErrors) != 0)
+            {
+                return FaceMatchingConst.REG_FACE_CERTIFICATION_ERROS;
+            }
             return null;
         }
     }
