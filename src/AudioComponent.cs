@@ -106,6 +106,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 if (activeX.UserControl != null)
                 {
                     EvVideo mv = (EvVideo)activeX.UserControl;
+                    mv.VolumeLevel = activeX.VolumeLevel;
                 }
                 else
                 {

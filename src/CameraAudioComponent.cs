@@ -148,6 +148,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 if (activeX.UserControl != null)
                 {
                     EvVideo obj = (EvVideo)activeX.UserControl;
+                    obj.VolumeLevel = activeX.VolumeLevel;
                 }
                 else
                 {

@@ -19,10 +19,10 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
         }
 
         /// <summary>ライブ表示開始</summary>
-        /// <returns>0：成功</returns>
+        /// <returns>0：成功、-1：サーバー未オープン</returns>
         public int StartLive(int lGetInterval, int lShowInterval)
         {
-            int ret = 0;
+            int ret = -1;
             if (svOpen())
             {
                 uint channel = 0;
@@ -135,7 +135,8 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
             Bitmap snapShot = base.SnapShot();
             if (snapShot != null)
             {
-                image = Image.FromHbitmap(snapShot.GetHbitmap());
+                image = new Bitmap(snapShot);
+                snapShot.Dispose();
                 string frameTime = base.FrameTime;
                 if (!string.IsNullOrEmpty(frameTime))
                 {

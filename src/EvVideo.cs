@@ -584,6 +584,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
             base.evMouseDblclick += new EventHandler<MouseArgs>(EvVideo_DblClick);
             base.evMouseDown += new EventHandler<MouseArgs>(EvVideo_MouseDownEvent);
             base.evMouseUp += new EventHandler<MouseArgs>(EvVideo_MouseUpEvent);
+            base.evMouseMove += new EventHandler<MouseArgs>(EvVideo_MouseMoveEvent);
             base.evMouseWheel += new EventHandler<MouseArgs>(EvVideo_MouseWheelEvent);
             this.HandleCreated += new EventHandler(EvVideo_HandleCreated);
 
@@ -618,6 +619,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                     base.evMouseDblclick -= new EventHandler<MouseArgs>(EvVideo_DblClick);
                     base.evMouseDown -= new EventHandler<MouseArgs>(EvVideo_MouseDownEvent);
                     base.evMouseUp -= new EventHandler<MouseArgs>(EvVideo_MouseUpEvent);
+                    base.evMouseMove -= new EventHandler<MouseArgs>(EvVideo_MouseMoveEvent);
                     this.HandleCreated -= new EventHandler(EvVideo_HandleCreated);
 
                     //プロトコル関連はすべてイベントで、処理していく。
@@ -1020,7 +1022,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 case 4:
                     return MouseButtons.Middle;
                 default:
-                    return MouseButtons.Left;
+                    return MouseButtons.None;
 
             }
         }

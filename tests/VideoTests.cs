@@ -133,19 +133,20 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
         [InlineData(MouseButtons.Left, MouseButtons.Left)]
         [InlineData(MouseButtons.Right, MouseButtons.Right)]
         [InlineData(MouseButtons.Middle, MouseButtons.Middle)]
-        [InlineData(MouseButtons.XButton1, MouseButtons.Left)]
+        [InlineData(MouseButtons.None, MouseButtons.None)]
         public void MouseButtons_AreTranslated(MouseButtons pressed, MouseButtons raised)
         {
             var buttons = new List<MouseButtons>();
             this._video.MouseDown += (s, e) => buttons.Add(e.Button);
             this._video.MouseUp += (s, e) => buttons.Add(e.Button);
-            this._video.MouseWheel += (s, e) => buttons.Add(e.Delta == 120 ? e.Button : MouseButtons.None);
-            foreach (string on in new[] { "OnMouseDown", "OnMouseUp", "OnMouseWheel" })
+            this._video.MouseMove += (s, e) => buttons.Add(e.X == 5 ? e.Button : MouseButtons.XButton2);
+            this._video.MouseWheel += (s, e) => buttons.Add(e.Delta == 120 ? e.Button : MouseButtons.XButton2);
+            foreach (string on in new[] { "OnMouseDown", "OnMouseUp", "OnMouseMove", "OnMouseWheel" })
             {
                 typeof(Control).GetMethod(on, BindingFlags.Instance | BindingFlags.NonPublic)
                     .Invoke(this._video, new object[] { new MouseEventArgs(pressed, 1, 5, 6, 120) });
             }
-            Assert.Equal(new List<MouseButtons> { raised, raised, raised }, buttons);
+            Assert.Equal(new List<MouseButtons> { raised, raised, raised, raised }, buttons);
         }
 
         [Fact]

@@ -51,6 +51,7 @@ namespace ASM970.Lib.EvApi
         public event EventHandler<MouseArgs> evMouseDblclick;
         public event EventHandler<MouseArgs> evMouseDown;
         public event EventHandler<MouseArgs> evMouseUp;
+        public event EventHandler<MouseArgs> evMouseMove;
         public event EventHandler<MouseArgs> evMouseWheel;
         public event EventHandler<ErrorArgs> evError;
         public event EventHandler<AlarmType> evAlarm;
@@ -289,6 +290,12 @@ namespace ASM970.Lib.EvApi
         {
             base.OnMouseUp(e);
             Raise(this.evMouseUp, 1, ToArgs(e));
+        }
+
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+            Raise(this.evMouseMove, 1, ToArgs(e));
         }
 
         protected override void OnMouseWheel(MouseEventArgs e)
