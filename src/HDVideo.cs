@@ -252,7 +252,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
 
         public int EleZoomView(int posx, int posy, int width, int height)
         {
-            return this.EleZoomView(posx, posy, width, height);
+            return base.EleZoomView(posx, posy, width, height);
         }
 
         public int Monitor
@@ -642,7 +642,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 case 4:
                     return MouseButtons.Middle;
                 default:
-                    return MouseButtons.Left;
+                    return MouseButtons.None;
             }
         }
 

@@ -467,7 +467,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 case (int)(RT416VIDEOLib.CtlButtonConstants.CtlMiddleButton):
                     return MouseButtons.Middle;
                 default:
-                    return MouseButtons.Left;
+                    return MouseButtons.None;
             }
         }
 

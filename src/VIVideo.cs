@@ -419,6 +419,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
             base.evPlayStatus += new EventHandler<ASM970.Lib.VIApi.PlayStatusArgs>(VIVideo_PlayStatus);
             base.evRecordStatus += new EventHandler<ASM970.Lib.VIApi.RecordStatus>(VIVideo_RecordStatus);
             base.evSearchStatus += new EventHandler<ASM970.Lib.VIApi.SearchStatus>(VIVideo_SearchStatus);
+            base.evFrameStatus += new EventHandler<ASM970.Lib.VIApi.FrameStatus>(VIVideo_FrameStatus);
 
             // 例外を投げるための関数
             this.ThrowException = new ThrowExceptionDelegate(ThrowExceptionFunc);
@@ -446,6 +447,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 base.evPlayStatus -= new EventHandler<ASM970.Lib.VIApi.PlayStatusArgs>(VIVideo_PlayStatus);
                 base.evRecordStatus -= new EventHandler<ASM970.Lib.VIApi.RecordStatus>(VIVideo_RecordStatus);
                 base.evSearchStatus -= new EventHandler<ASM970.Lib.VIApi.SearchStatus>(VIVideo_SearchStatus);
+                base.evFrameStatus -= new EventHandler<ASM970.Lib.VIApi.FrameStatus>(VIVideo_FrameStatus);
                 _serverOpen = false;
                 GC.Collect();
                 StopLiveStatusWatch();
@@ -843,7 +845,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 case 4: //中ボタン
                     return MouseButtons.Middle;
                 default:
-                    return MouseButtons.Left;
+                    return MouseButtons.None;
             }
         }
 
@@ -863,7 +865,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
 
         public int StartLive(int lGetInterval, int lShowInterval, int cameraId)
         {
-            int retValue = 0;
+            int retValue = -1;
             if (svOpen() == true)
             {
                 retValue = base.StartLive((uint)cameraId);
@@ -968,7 +970,8 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
             Bitmap bmp = this.SnapShot();
             if (bmp != null)
             {
-                image = Image.FromHbitmap(bmp.GetHbitmap());
+                image = new Bitmap(bmp);
+                bmp.Dispose();
                 string frameTime = this.FrameTime;
 
                 if (!string.IsNullOrEmpty(frameTime))
