@@ -188,13 +188,17 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
             {
                 var auth = HttpConnection.AuthenticationType.basic;
                 SecureString pw = TestDevices.Secure("password");
-                Assert.True(CameraAutoStartCgiSender.SendCgi("127.0.0.1", camera.Port, "admin", pw, CompressType.CompressType_H264,
-                    StreamType.StreamTypeVideoStream2, null, 0, false, false, auth));
-                Assert.True(CameraChangeJpegModeCgiSender.SendCgi("127.0.0.1", camera.Port, "admin", pw, null, 0, false, 7, 3, false, auth));
-                Assert.True(CameraChangeStreamModeCgiSender.SendCgi("127.0.0.1", camera.Port, "admin", pw, CompressType.CompressType_MPEG4,
-                    StreamType.StreamTypeVideoStream1, null, 0, false, 1, 2048, 1920, "FQ", 15, false, auth));
-                Assert.True(CameraInternetModeSetCgiSender.SendCgi("127.0.0.1", camera.Port, "admin", pw, CompressType.H265,
-                    StreamType.STREAM_TYPE_3, null, 0, false, false, auth));
+                Func<bool[]> sendAll = () => new[]
+                {
+                    CameraAutoStartCgiSender.SendCgi("127.0.0.1", camera.Port, "admin", pw, CompressType.CompressType_H264,
+                        StreamType.StreamTypeVideoStream2, null, 0, false, false, auth),
+                    CameraChangeJpegModeCgiSender.SendCgi("127.0.0.1", camera.Port, "admin", pw, null, 0, false, 7, 3, false, auth),
+                    CameraChangeStreamModeCgiSender.SendCgi("127.0.0.1", camera.Port, "admin", pw, CompressType.CompressType_MPEG4,
+                        StreamType.StreamTypeVideoStream1, null, 0, false, 1, 2048, 1920, "FQ", 15, false, auth),
+                    CameraInternetModeSetCgiSender.SendCgi("127.0.0.1", camera.Port, "admin", pw, CompressType.H265,
+                        StreamType.STREAM_TYPE_3, null, 0, false, false, auth)
+                };
+                Assert.Equal(new[] { true, true, true, true }, sendAll());
 
                 Assert.True(camera.State.AutoStart["h264/2"]);
                 Assert.Equal("7", camera.State.JpegQuality[3]);
@@ -207,13 +211,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
                 Assert.False(camera.State.AutoStart.ContainsKey("mpeg4/1"));
 
                 camera.Stop();
-                Assert.False(CameraAutoStartCgiSender.SendCgi("127.0.0.1", camera.Port, "admin", pw, CompressType.CompressType_H264,
-                    StreamType.StreamTypeVideoStream2, null, 0, false, false, auth));
-                Assert.False(CameraChangeJpegModeCgiSender.SendCgi("127.0.0.1", camera.Port, "admin", pw, null, 0, false, 7, 3, false, auth));
-                Assert.False(CameraChangeStreamModeCgiSender.SendCgi("127.0.0.1", camera.Port, "admin", pw, CompressType.CompressType_MPEG4,
-                    StreamType.StreamTypeVideoStream1, null, 0, false, 1, 2048, 1920, "FQ", 15, false, auth));
-                Assert.False(CameraInternetModeSetCgiSender.SendCgi("127.0.0.1", camera.Port, "admin", pw, CompressType.H265,
-                    StreamType.STREAM_TYPE_3, null, 0, false, false, auth));
+                Assert.Equal(new[] { false, false, false, false }, sendAll());
             }
         }
 
