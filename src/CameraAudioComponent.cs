@@ -42,7 +42,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 else
                 {
                     AxWEBMEDIALib.AxWebMedia webMedia = (AxWEBMEDIALib.AxWebMedia)activeX.AxHost;
-                    webMedia.Volume = (int)activeX.VolumeLevel;
+                    webMedia.Volume = activeX.VolumeLevel;
                     webMedia.Mute = activeX.MuteLevel;
                 }
                 retValue = true;
@@ -153,7 +153,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 else
                 {
                     AxWEBMEDIALib.AxWebMedia webMedia = (AxWEBMEDIALib.AxWebMedia)activeX.AxHost;
-                    webMedia.Volume = (int)activeX.VolumeLevel;
+                    webMedia.Volume = activeX.VolumeLevel;
                 }
 
                 retValue = true;

@@ -881,7 +881,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
         public void EvVideo_RecordStatus(object sender, ASM970.Lib.EvApi.RecordStatus e)
         {
             APLog.Print("TRACE", APLog.LogLevel.Debug, "EvVideo.EvVideo_RecordStatusイベント");
-            _isRecordGap = (RecordStatus)(int)e.RecType;
+            _isRecordGap = (RecordStatus)e.RecType;
 
             if (e.RecType == 2)
             {
