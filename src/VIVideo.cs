@@ -714,10 +714,10 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
 
 
                 //ギャップ時最終フレームを残らないようにする
-                EventArgs e1 = new EventArgs();
+                EventArgs eventArgs = new EventArgs();
                 if (BlackImage != null)
                 {
-                    BlackImage(this, e1);
+                    BlackImage(this, eventArgs);
                 }
             }
 
@@ -940,8 +940,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
         /// <returns></returns>
         public int ShowImage(string lpctFrameDate, int lFrameNo)
         {
-            int retValue = 0;
-            return retValue;
+            return 0;
         }
 
         /// <summary>
@@ -950,8 +949,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
         /// <returns></returns>
         public int StartGetFrame(string lpctFrameDate, int lFrameNo)
         {
-            int retValue = 0;
-            return retValue;
+            return 0;
         }
 
 
@@ -980,10 +978,10 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                     frameTime = frameTime.Substring(0, 19) + "." + frameTime.Substring(20);
                     DateTime dt = DateTime.Parse(frameTime, CultureInfo.InvariantCulture);
 
-                    TimeZoneInfo tst = TimeZoneInfo.Local;
-                    DateTime toDst = TimeZoneInfo.ConvertTimeFromUtc(dt, tst);
+                    TimeZoneInfo localZone = TimeZoneInfo.Local;
+                    DateTime localFrameDate = TimeZoneInfo.ConvertTimeFromUtc(dt, localZone);
 
-                    bstrFrameDate = toDst.ToString("yyyy/MM/dd HH:mm:ss:fff");
+                    bstrFrameDate = localFrameDate.ToString("yyyy/MM/dd HH:mm:ss:fff");
                 }
                 else
                 {
@@ -1553,7 +1551,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
         /// </summary>
         public double GetFishEyeZoomRatio(int lID)
         {
-            return (double)-1;
+            return -1d;
         }
 
         /// <summary>
@@ -1707,7 +1705,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
         /// <returns>失敗：-1、その他：0</returns>
         public int SetFishEyeCropPosAndZoom(int cropNumber, int x, int y, int mode, double rate)
         {
-            return (int)-1;
+            return -1;
         }
         #endregion
 
@@ -2676,12 +2674,12 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
         /// <returns></returns>
         private int JudgeFastLiveMode(int imageFormat, int decodeType,int resolution)
         {
-            int FastLiveMode = 0;
+            int fastLiveMode = 0;
 
             switch (imageFormat)
             {
                 case 1://MJPEG は簡易デコードON
-                    FastLiveMode = 1;
+                    fastLiveMode = 1;
                     break;
                 case 2://MPEG4①
                 case 3://MPEG4②
@@ -2689,35 +2687,35 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                     {
                         if (decodeType != 2)
                         {
-                            FastLiveMode = 1;
+                            fastLiveMode = 1;
                         }
                     }
                     else if (resolution <= 640)
                     {
                         if ((decodeType != 2) && (decodeType != 1))
                         {
-                            FastLiveMode = 1;
+                            fastLiveMode = 1;
                         }
                     }
                     else if (resolution <= 1280)
                     {
                         if ((decodeType != 2) && (decodeType != 3) && (decodeType != 1))
                         {
-                            FastLiveMode = 1;
+                            fastLiveMode = 1;
                         }
                     }
                     else if (resolution <= 1920)
                     {
                         if ((decodeType != 2) && (decodeType != 4) && (decodeType != 3) && (decodeType != 1))
                         {
-                            FastLiveMode = 1;
+                            fastLiveMode = 1;
                         }
                     }
                     else
                     {
                         if ((decodeType != 2) && (decodeType != 5) && (decodeType != 4) && (decodeType != 3) && (decodeType != 1))
                         {
-                            FastLiveMode = 1;
+                            fastLiveMode = 1;
                         }
                     }
                     break;
@@ -2725,7 +2723,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                     break;
             }
 
-            return FastLiveMode;
+            return fastLiveMode;
         }
 
         #endregion
