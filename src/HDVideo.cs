@@ -148,8 +148,8 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                         int.TryParse(fdate.Substring(14, 2), out m) &&
                         int.TryParse(fdate.Substring(17, 2), out s))
                     {
-                        bool tz = (this.TimeMode == 1);
-                        return new AsDateTime(new DateTime(y, M, d, h, m, s), 0, tz);
+                        bool isDst = (this.TimeMode == 1);
+                        return new AsDateTime(new DateTime(y, M, d, h, m, s), 0, isDst);
                     }
                     else
                     {
@@ -758,7 +758,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
 
         public Double GetFishEyeCropPitching(int cropNumber, int getType)
         {
-            return -9999L;
+            return -9999d;
         }
 
         public int SetFishEyeZoomRatio(int lID, Double dbRatio)
@@ -768,7 +768,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
 
         public Double GetFishEyeZoomRatio(int lID)
         {
-            return -1L;
+            return -1d;
         }
 
         public PresetInfo GetFishEyePresetInfo(int presetNo)
