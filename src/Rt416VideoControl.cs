@@ -267,8 +267,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
         /// <returns></returns>       
         public int SetAvmdFrameConfig(int lFrameType, int lID)
         {
-            int ret = -1;
-            return ret;
+            return -1;
         }
         /// <summary>                                   
         /// 画枠アイテムの色の設定                      
@@ -278,8 +277,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
         /// <returns></returns>                                 
         public int SetAvmdFrameColor(int lFrameType, int lColor)
         {
-            int ret = -1;
-            return ret;
+            return -1;
         }
         /// <summary>                                   
         /// 画枠エッジサイズの設定                      
@@ -289,8 +287,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
         /// <returns></returns>                             
         public int SetAvmdFrameEdgeSize(int lFrameType, int lWidth)
         {
-            int ret = -1;
-            return ret;
+            return -1;
         }
         #endregion
 
