@@ -134,11 +134,11 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                     //カタログ指定機種一覧に応じて初期値を変更
                     foreach (DecoderInfomation info in DecoderTypeManager.Instance.DecoderInfoList)
                     {
-                        bool isDashModel = dispCatalogName != null &&
+                        bool isDispModel = dispCatalogName != null &&
                             dispCatalogName.Contains(info.DispCatalog);
-                        bool isAreaModel = baseCatalogName != null &&
+                        bool isBaseModel = baseCatalogName != null &&
                             baseCatalogName.Contains(info.DispCatalog);
-                        if (isDashModel || isAreaModel)
+                        if (isDispModel || isBaseModel)
                         {
                             defaultQSVUsed = info.DecodeType;
                             break;
