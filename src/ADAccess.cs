@@ -74,7 +74,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                                     {
                                         if (baseDNs[i].Replace("DC=", "").ToUpper() != s.ToUpper())
                                         {
-                                            errorMsgFlag = 1;
+                                            errorMsgFlag = (int)ErrorMsgFlag.ERR_MSG1;
                                             return null;
                                         }
                                         i++;
@@ -83,7 +83,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                             }
                             else
                             {
-                                errorMsgFlag = 0;
+                                errorMsgFlag = (int)ErrorMsgFlag.ERR_MSG0;
                                 return null;
                             }
                             scn = GetSearchResultCollection(mDrctEntry, "(" + _SEARCH_NAME + EscapeFilterValue(Environment.UserName) + ")");
@@ -120,7 +120,6 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                                 // ユーザーの所属グループ取得
                                 APLog.Print("ADAccess", APLog.LogLevel.Info, "GetLDAPUser() ユーザーの所属グループ取得");
 
-                                DirectorySearcher DrctSearcher = new DirectorySearcher();
                                 SearchResultCollection gsf = GetSearchResultCollection(mDrctEntry, "(" + _OBJECT + _GROUP + ")");
                                 StringCollection groupList = new StringCollection();
                                 for (int i = 0; i < result.Properties["memberOf"].Count; i++)
@@ -324,15 +323,15 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
         {
             APLog.Print("ADAccess", APLog.LogLevel.Info, "ChkRegistUser()");
             // DBに登録している全てのユーザー取得(条件：エリア管理者のみ除く)
-            List<UserDataModel> user = null;
+            List<UserDataModel> users = null;
             //RDBに取得する
-            ASDBRemoteObjectWrapper.GetAllUserInfo(ref user);
+            ASDBRemoteObjectWrapper.GetAllUserInfo(ref users);
 
             // ADの検索結果をLDAPUserに設定
             ADAccess.LDAPUser LdapAccount = SetUserBySearchResult(result);
 
             // ADに登録されているかチェック
-            foreach (UserDataModel userTemp in user)
+            foreach (UserDataModel userTemp in users)
             {
                 if (LdapAccount.dmSamAccountName == userTemp.UserId)
                 {
@@ -347,25 +346,25 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
         /// <summary>
         /// ADグループ検索結果を基にDB登録してるかチェックする
         /// </summary>
-        /// <param name="result">StringCollection</param>
+        /// <param name="groupList">StringCollection</param>
         /// <returns>UserDataModel</returns>
-        private static UserDataModel ChkRegistGroup(StringCollection result)
+        private static UserDataModel ChkRegistGroup(StringCollection groupList)
         {
             APLog.Print("ADAccess", APLog.LogLevel.Info, "ChkRegistGroup()");
 
             // DBに登録している全てのユーザー取得(条件：エリア管理者のみ除く)
-            List<UserDataModel> user = null;
+            List<UserDataModel> users = null;
             UserDataModel userData = null;
             int beforeLevel = (int)AsDBData.USER_LEVEL.ASM_USER;
 
-            ASDBRemoteObjectWrapper.GetAllUserInfo(ref user);
+            ASDBRemoteObjectWrapper.GetAllUserInfo(ref users);
 
             // DBに登録してるかチェック
-            foreach (UserDataModel userTemp in user)
+            foreach (UserDataModel userTemp in users)
             {
                 if (userTemp.UserClassification == (int)AsDBData.ACCOUNT_TYPE.ACCOUNT_TYPE_LDAP_GROUP)
                 {
-                    foreach (string groupName in result)
+                    foreach (string groupName in groupList)
                     {
                         // 所属グループ名
                         string[] groups = groupName.Split(',');
@@ -425,7 +424,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
             foreach (SearchResult group in gsf)
             {
                 DirectoryEntry groupDE = group.GetDirectoryEntry();
-                groupDE.Invoke("GetInfoEx", new Object[] { new Object[] { "primaryGroupToken" }, (int)0 });
+                groupDE.Invoke("GetInfoEx", new Object[] { new Object[] { "primaryGroupToken" }, 0 });
                 int Value = Convert.ToInt32(groupDE.Properties["primaryGroupToken"].Value);
                 if (scn.Properties.Contains("primarygroupid") && object.Equals(scn.Properties["primarygroupid"][0], groupDE.Properties["primarygrouptoken"][0]))
                 {
