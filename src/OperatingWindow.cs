@@ -177,7 +177,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                         {
                             if (defaultBrowser == 1)
                             {
-                                ret = -8;
+                                ret = ReturnValueOfCommand.ERR_BROWSER_EDGE;
                             }
                             else if (defaultBrowser == 2)
                             {

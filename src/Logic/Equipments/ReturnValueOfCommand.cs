@@ -28,7 +28,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments
         public const int ERR_BROWSER_NON_PATH = -6;
         /// <summary>ブラウザのプロセスが破棄された</summary>
         public const int ERR_BROWSER_DISPOSE = -7;
-        /// <summary>既定のブラウザが旧 Edge (OperatingWindow はリテラル -8 でも返す)</summary>
+        /// <summary>既定のブラウザが旧 Edge</summary>
         public const int ERR_BROWSER_EDGE = -8;
         /// <summary>ブラウザのファイルが無い</summary>
         public const int ERR_BROWSER_NON_FILE = -9;
