@@ -81,10 +81,10 @@ namespace Lorvolin.Bus.Asx.FW.APLogLib
             Write(function, level, message, true);
         }
 
-        private static void Write(string function, LogLevel level, string message, bool ex)
+        private static void Write(string function, LogLevel level, string message, bool extended)
         {
             string line = string.Format("{0:yyyy/MM/dd HH:mm:ss.fff}\t{1}\t{2}\t{3}{4}",
-                DateTime.Now, level, function, ex ? "[Ex] " : string.Empty, message);
+                DateTime.Now, level, function, extended ? "[Ex] " : string.Empty, message);
             lock (_lock)
             {
                 try
