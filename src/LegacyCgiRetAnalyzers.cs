@@ -118,9 +118,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 }
             }
 
-            var ret = new GetSecureInfoData(result, secureInfoItem);
-
-            return ret;
+            return new GetSecureInfoData(result, secureInfoItem);
         }
 
         /// <summary>
@@ -158,8 +156,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                         RegexOptions.Singleline | RegexOptions.IgnoreCase);
             string pass1 = scriptReg.Replace(html, "");
             Regex tagReg = new Regex(@"<.*?>", RegexOptions.Singleline);
-            string pass2 = tagReg.Replace(pass1, "");
-            return pass2;
+            return tagReg.Replace(pass1, "");
         }
     }
 
@@ -214,7 +211,6 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                                             || valuesTable["Fisheye_ImageMode"] == "4stream_r16_9")
                                         {
                                             isImageConversionSetting = true;
-                                            goto LABEL_EXIT;
                                         }
                                     }
                                     if (valuesTable.ContainsKey("ImageCaptureMode"))
@@ -224,7 +220,6 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                                             isImageConversionSetting = true;
                                         }
                                     }
-                                LABEL_EXIT:
                                     if (MultiSensorCameraCommon.IsNextMultiSensorCamera(valuesTable["NAME"]))
                                     {
                                         // クアッドストリーム出力・スティッチ出力なら、変換設定はオフ
@@ -385,9 +380,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 result = CatalogInfoCallCgiResult.Unknown404Error;
             }
 
-            var ret = new GetInfoData(result, getInfoItem);
-
-            return ret;
+            return new GetInfoData(result, getInfoItem);
         }
 
         #endregion ICgiRetAnalyzer メンバー
@@ -544,8 +537,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                         RegexOptions.Singleline | RegexOptions.IgnoreCase);
             string pass1 = scriptReg.Replace(html, "");
             Regex tagReg = new Regex(@"<.*?>", RegexOptions.Singleline);
-            string pass2 = tagReg.Replace(pass1, "");
-            return pass2;
+            return tagReg.Replace(pass1, "");
         }
     }
 }
