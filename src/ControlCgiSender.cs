@@ -101,8 +101,6 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
             }
             try
             {
-                HttpConnection http = con;
-
                 string[] postArgs;
                 if (args != null)
                 {
@@ -120,13 +118,13 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                     postArgs[0] = Uid;
                     postArgs[1] = CgiSender.GetRandomValue;
                 }
-                object ret = null; ;
+                object ret = null;
                 if (binary) {
-                    ret = CgiSender.Instance.CallDlCgi(http, cgiId, 1f, 30000, (System.Collections.Generic.Dictionary<string, string>)null, postArgs);
+                    ret = CgiSender.Instance.CallDlCgi(con, cgiId, 1f, 30000, null, postArgs);
                 }
                 else
                 {
-                    ret = CgiSender.Instance.CallCgi(http, cgiId, postArgs);
+                    ret = CgiSender.Instance.CallCgi(con, cgiId, postArgs);
                 }
                 return ret;
             }
@@ -346,13 +344,13 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
             if (ex?.Data?.Contains("errcode") == true) {
                 int code = (int) ex?.Data["errcode"];
                 switch (code) {
-                    case 0x01://証明書なし
+                    case (int)CgiHelper.WebExceptionErrorCode.SSLErrorCertificate://証明書なし
                         return 1;
-                    case 0x02://証明書エラー(期限切れ)
+                    case (int)CgiHelper.WebExceptionErrorCode.SSLCertExpired://証明書エラー(期限切れ)
                         return 2;
                     case 0x04://証明書エラー(名前不一致)
                         return 3;
-                    case 0x10://HTTPS接続エラー
+                    case (int)CgiHelper.WebExceptionErrorCode.HttpsProtocolError://HTTPS接続エラー
                         {
                             return 4;
                         }
