@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.Windows;
 using System.Net;
 using Lorvolin.Bus.Asx.FW.CgiLib;
 using Lorvolin.Bus.Asx.FW.APLogLib;
@@ -524,11 +523,9 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
             }
 
 
-            CatalogInfoCallCgiResult getInfoRet2 = CatalogInfoCallCgiResult.OK;
-
             GetInfoItem item = new GetInfoItem("", "ASF900", "1.00", "1.00", "ASF900");
             
-            return new GetInfoData(getInfoRet2, item);
+            return new GetInfoData(CatalogInfoCallCgiResult.OK, item);
         }
         
         /// <summary>
@@ -571,12 +568,12 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
             {
                 int e_errcode = (int)e?.Data["errcode"];
 
-                if (e_errcode == 1)
+                if (e_errcode == (int)CgiHelper.WebExceptionErrorCode.SSLErrorCertificate)
                 {
                     ret = new GetInfoData(CatalogInfoCallCgiResult.FMduplicatedIP, null);
 
                 }
-                else if (e_errcode == 2)
+                else if (e_errcode == (int)CgiHelper.WebExceptionErrorCode.SSLCertExpired)
                 {
                     ret = new GetInfoData(CatalogInfoCallCgiResult.FMreplace, null);
                 }
@@ -584,7 +581,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 {
                     ret = new GetInfoData(CatalogInfoCallCgiResult.FMunregistered, null);
                 }
-                else if (e_errcode == 16)
+                else if (e_errcode == (int)CgiHelper.WebExceptionErrorCode.HttpsProtocolError)
                 {
                     ret = new GetInfoData(CatalogInfoCallCgiResult.FMhttpsConnectionRefused, null);
                 }

@@ -34,7 +34,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
 			{
 				ret = (GetSecureInfoData)CgiSender.Instance.CallCgi(conn, "GetSecureInfo_Cgi", uid);
 			}
-			catch (global::System.Net.WebException ex)
+			catch (System.Net.WebException ex)
 			{
 				APLog.Print(APLog.Category.Common, APLog.LogLevel.Debug, "GetInfoCgiSender.GetSecureInfo() ★WebException ex=" + ex.Message);
 				ret = new GetSecureInfoData(CatalogInfoCallCgiResult.ServerTimeout, null);
