@@ -170,7 +170,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
 						foreach (var info in item.Replace("\r\n", ",").Split(','))
 						{
 							if (string.IsNullOrEmpty(info)) break;
-							if (info.Contains((viewIndex + 1).ToString() + ":AlarmType")) strAlarmType = info.Replace((viewIndex + 1).ToString() + ":AlarmType=", ""); ;
+							if (info.Contains((viewIndex + 1).ToString() + ":AlarmType")) strAlarmType = info.Replace((viewIndex + 1).ToString() + ":AlarmType=", "");
 							if (info.Contains((viewIndex + 1).ToString() + ":RecStart"))
 							{
 								strRecStart = info.Replace((viewIndex + 1).ToString() + ":RecStart=", "");
@@ -338,9 +338,9 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
 				{
 					int iVal = cgi.IndexOf("sSdImgFnName");
 					string strVal = cgi.Substring(iVal);
-					int i1 = strVal.IndexOf('\"');
-					int i2 = strVal.Substring(i1 + 1).IndexOf('\"');
-					strMp4Path = strVal.Substring(i1 + 1, i2);
+					int quoteStart = strVal.IndexOf('\"');
+					int pathLength = strVal.Substring(quoteStart + 1).IndexOf('\"');
+					strMp4Path = strVal.Substring(quoteStart + 1, pathLength);
 				}
 				catch (Exception)
 				{
