@@ -132,7 +132,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                                 // 型と合致を見るためのprefix
                                 var prefixs = dic.Where(item => item.Key.StartsWith("FUNCTION") && item.Value.Contains("ON"))
                                                  .Select(item => item.Key).ToArray();
-                                var appse = dic.Where(item => item.Key.StartsWith("EXTAPP"))
+                                var extApps = dic.Where(item => item.Key.StartsWith("EXTAPP"))
                                                .Select(item => item.Value).ToArray();
                                 var browser = 0;
                                 if (dic.ContainsKey("BROWSER"))
@@ -161,7 +161,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                                     privacyGuardEnable,
                                     prefixs,
                                     browser,
-                                    appse,
+                                    extApps,
                                     maxfps);
                                 result = CatalogInfoCallCgiResult.Check;
                             }
