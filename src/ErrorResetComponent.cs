@@ -40,7 +40,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
             int error = 0;
             APLog.Print("Common", APLog.LogLevel.Normal, "ErrorResetComponent.Reset()");
 
-            ControlCgiSender.Instance.PostEquipmentCgi(_equipment.HostName, _equipment.HttpPort, _equipment.UserName, _equipment.Password, _equipment.ProxySetting, _equipment.ProxyName, _equipment.ProxyPort, _equipment.HealthCheckResult, "ErrorReset_Cgi", _equipment.Uid, (string[])null, _equipment.SslFlag, _equipment.Authentication, out error);
+            ControlCgiSender.Instance.PostEquipmentCgi(_equipment.HostName, _equipment.HttpPort, _equipment.UserName, _equipment.Password, _equipment.ProxySetting, _equipment.ProxyName, _equipment.ProxyPort, _equipment.HealthCheckResult, "ErrorReset_Cgi", _equipment.Uid, null, _equipment.SslFlag, _equipment.Authentication, out error);
             if (error == 1)
             {
                 // 証明書エラーログ書き込み
