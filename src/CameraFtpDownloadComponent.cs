@@ -249,9 +249,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 {
                     foreach (string filepath in fileList)
                     {
-                        string targetFile = downloadFilePath;
-
-                        if (Path.GetFileName(filepath).Equals(targetFile))
+                        if (Path.GetFileName(filepath).Equals(downloadFilePath))
                         {
                             return 1;
                         }
@@ -384,7 +382,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                                 break;
                             }
                             
-                            if (resultCode == 904 || resultCode == 903)
+                            if (resultCode == FtpOperationLib.FTP_ERR_WRITE_FILE || resultCode == FtpOperationLib.FTP_ERR_CREATE_FILE)
                             {
                                 // 保存先フォルダ存在無し + 連番①②はMP4の分割ファイル削除済の為ファイル無し
                                 // ファイル書き込みNG　- 意味：ファイルを開けない
@@ -485,7 +483,6 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
         {
             APLog.Print("Common", APLog.LogLevel.Info, "CameraFtpDownloadComponent.SetParameterLibOnly()");
 
-            int iRet = -1;
             FoNetworkParam foNetworkParam = new FoNetworkParam();
 
             // 入力チェック
@@ -513,13 +510,11 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 foNetworkParam.lpcszPassword = SecureStringConverter.Decode(this._equipment.Password);
                 foNetworkParam.lHealthCheck = 0;    // set 0 
 
-                iRet = this._ftpOperationLib.SetParameterLib(foNetworkParam);
-                return iRet;
+                return this._ftpOperationLib.SetParameterLib(foNetworkParam);
             }
             else
             {
-                iRet = 723;
-                return iRet;
+                return 723;
             }
         }
         #endregion
