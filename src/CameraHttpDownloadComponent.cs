@@ -35,7 +35,6 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
         /// <summary> SD有効日エラーログのSYSTEMLOGID </summary>
         private const string SYS_LOG_CERTIFICATE_ERR_SD_EXPIRED_DATE = "SYS_LOG_CERTIFICATE_ERR_SD_EXPIRED_DATE";
 
-        List<string> _strErrorList = new List<string>();
         #region [ファイルメンバー]
         protected int _ftpTimeout = 30000;
         private string _prevUID = "";
@@ -70,7 +69,6 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 throw new ArgumentNullException("StartDownloadFiles ParameterErr");
             }
             _stopFlg = false;
-            string tempPath = System.String.Empty;
             string[] downLoadFilePathList = new string[downloadFileNameList.Count];
             string[] downLoadFileNameList = new string[downloadFileNameList.Count];
             int i = 0;
@@ -109,7 +107,6 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
             }
 
             CameraDownloadStatus retCode = CameraDownloadStatus.Error;
-            List<string> downloadList2 = new List<string>();
             try
             {
                 // 同時刻の録画データが存在するケースを考慮し
@@ -195,7 +192,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                                     if (!AlmFileDic.ContainsKey(searchStr))
                                     {
                                         dlFileNameCollection.Add(searchID.ToString());
-                                        AlmFileDic.Add(searchStr, (searchStr + ".mp4").ToString());
+                                        AlmFileDic.Add(searchStr, searchStr + ".mp4");
                                     }
                                     else
                                     {
@@ -1040,10 +1037,10 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
         private void WebException_Error_Systemlog(int error)
         {
             Collection<CameraModel> camList = new Collection<CameraModel>();
-            ASDBRemoteObjectStatusKind getHostName = ASDBRemoteObjectWrapper.GetCameraList(_equipment.EquipmentId, ref camList);
+            ASDBRemoteObjectStatusKind cameraListStatus = ASDBRemoteObjectWrapper.GetCameraList(_equipment.EquipmentId, ref camList);
 
 
-            if (getHostName == ASDBRemoteObjectStatusKind.Succeeded)
+            if (cameraListStatus == ASDBRemoteObjectStatusKind.Succeeded)
             {
                 if (camList != null && camList.Count > 0)
                 {
