@@ -386,9 +386,9 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
 
                     if (isIp.Equals(false))
                     {
-                        System.Net.IPAddress hostIpList =
+                        System.Net.IPAddress resolvedHostIpAddress =
                             System.Net.Dns.GetHostEntry(_hostName).AddressList[0];
-                        this._convertedHostName = hostIpList.ToString();
+                        this._convertedHostName = resolvedHostIpAddress.ToString();
                     }
                 }
 
@@ -398,8 +398,8 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                     this._convertedProxyName = _proxyName;
                     if (System.Net.IPAddress.TryParse(_proxyName, out proxyIpAddress).Equals(false))
                     {
-                        System.Net.IPAddress proxyIpList = System.Net.Dns.GetHostEntry(_proxyName).AddressList[0];
-                        this._convertedProxyName = proxyIpList.ToString();
+                        System.Net.IPAddress resolvedProxyIpAddress = System.Net.Dns.GetHostEntry(_proxyName).AddressList[0];
+                        this._convertedProxyName = resolvedProxyIpAddress.ToString();
                     }
                 }
             }
