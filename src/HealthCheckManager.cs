@@ -179,32 +179,32 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 return;
             }
 
-            NetworkErrorStatus _anEvent;
+            NetworkErrorStatus _networkErrorStatus;
             switch (status)
             {
                 case HealthCheckStatus.SUCCESS:
-                    _anEvent = NetworkErrorStatus.SUCC;
+                    _networkErrorStatus = NetworkErrorStatus.SUCC;
                     break;
                 case HealthCheckStatus.NONE:
                 case HealthCheckStatus.POS_UPDATE_ERROR:
-                    _anEvent = NetworkErrorStatus.NONE;
+                    _networkErrorStatus = NetworkErrorStatus.NONE;
                     break;
                 case HealthCheckStatus.CERTIFICATE_ERR:
                 case HealthCheckStatus.CERTIFICATE_ERR_EXPIRED_DATE:
                 case HealthCheckStatus.CERTIFICATE_ERR_NAME_MISMATCH:
                 case HealthCheckStatus.NET_ERR:
                 case HealthCheckStatus.HTTPS_CONNECTION_REFUSED:
-                    _anEvent = NetworkErrorStatus.FAIL;
+                    _networkErrorStatus = NetworkErrorStatus.FAIL;
                     break;
                 case HealthCheckStatus.CERTIFICATE_ERR_UNTIL_EXPIRATION_DATE:
                     //Webサイトの有効期限切れ通知はここでは通知しないようにする
-                    _anEvent = NetworkErrorStatus.NONE;
+                    _networkErrorStatus = NetworkErrorStatus.NONE;
                     break;
                 default:
-                    _anEvent = NetworkErrorStatus.NONE;
+                    _networkErrorStatus = NetworkErrorStatus.NONE;
                     break;
             }
-            ErrorEventArgs netargs = new NetworkErrorEventArgs(equipmentId, cameraId, messageId, _anEvent, asTime);
+            ErrorEventArgs netargs = new NetworkErrorEventArgs(equipmentId, cameraId, messageId, _networkErrorStatus, asTime);
             netargs.MessageArgs = messageArgs;
 
             ErrorEventManager.Instance.FireNetworkErrorEvent(netargs);        
