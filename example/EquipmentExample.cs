@@ -9,7 +9,7 @@ using Lorvolin.Bus.Asx.Logic.Equipments.Common;
 namespace Example
 {
     /// <summary>
-    /// Equipment commands as the client runs them: a concrete recorder and camera (the caller's part), loaded with
+    /// Equipment commands as the client runs them: a concrete recorder and camera, loaded with
     /// their types from the shipped EquipmentTypes.xml, are asked QueryCommand(name) and the commands run against the
     /// device stand-ins; a refused HTTPS call writes its network error log to the ASDB stand-in.
     /// </summary>

@@ -6,7 +6,7 @@ using Lorvolin.Bus.Asx.Logic.Equipments.Common;
 
 namespace Example
 {
-    /// <summary>The caller's credentials for the stand-ins.</summary>
+    /// <summary>Credentials for the stand-ins.</summary>
     internal static class Credentials
     {
         /// <summary>The text as a SecureString.</summary>
@@ -22,7 +22,7 @@ namespace Example
     }
 
     /// <summary>
-    /// The caller's recorder on 127.0.0.1 (admin/password, Basic), loaded with its type from EquipmentTypes.xml:
+    /// A concrete recorder on 127.0.0.1 (admin/password, Basic), loaded with its type from EquipmentTypes.xml:
     /// log-on/off through the recorder's login/logout CGIs.
     /// </summary>
     internal sealed class Recorder : ExistingRecorder
@@ -66,7 +66,7 @@ namespace Example
     }
 
     /// <summary>
-    /// The caller's camera on 127.0.0.1 (admin/password, Basic), loaded with its type from EquipmentTypes.xml;
+    /// A concrete camera on 127.0.0.1 (admin/password, Basic), loaded with its type from EquipmentTypes.xml;
     /// a child type ("Camera": GetInfo asks the device itself) and channel when given.
     /// </summary>
     internal sealed class Camera : IndependEquipment

@@ -1,7 +1,7 @@
 namespace Example
 {
     /// <summary>
-    /// The caller's part: runs the library's jobs against the stand-ins and prints what came back.
+    /// Runs each example against the stand-ins and prints what came back.
     /// </summary>
     public static class Program
     {

@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
 {
-    /// <summary>Stand-in devices and connections to them (also used by GetInfoTests).</summary>
+    /// <summary>Stand-in devices and connections to them (used by every test class).</summary>
     internal static class TestDevices
     {
         public static DeviceServer Start(DeviceIdentity identity)

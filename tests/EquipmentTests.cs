@@ -8,7 +8,7 @@ using Xunit;
 namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
 {
     /// <summary>
-    /// Commands reached as the client reaches them: QueryCommand on the caller's concrete recorder/camera, run
+    /// Commands reached as the client reaches them: QueryCommand on a concrete recorder/camera, run
     /// against the stand-in device (and the ASDB stand-in for the network error logs). Equipment ids 500-599.
     /// </summary>
     public class EquipmentTests : IDisposable

@@ -13,7 +13,7 @@ using Xunit;
 namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
 {
     /// <summary>
-    /// The caller's part: a concrete camera of a stand-in device, loaded with its type from the shipped
+    /// A concrete camera of a stand-in device, loaded with its type from the shipped
     /// EquipmentTypes.xml and registered with EquipmentManager (with one camera key, camera id = id * 10 + 1).
     /// </summary>
     internal class TestCamera : IndependEquipment
@@ -62,7 +62,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
     }
 
     /// <summary>
-    /// The caller's part: a concrete recorder ("WJ-NX400") of a stand-in device; log-on and log-off through the
+    /// A concrete recorder ("WJ-NX400") of a stand-in device; log-on and log-off through the
     /// recorder's login/logout CGIs, keeping the UID the recorder hands out.
     /// </summary>
     internal sealed class TestRecorder : ExistingRecorder
