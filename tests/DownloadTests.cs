@@ -79,8 +79,8 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
         {
             ICameraFtpDownload download = this.Download(Ftp);
             var list = new List<FoFtpFileListInfoDisp>();
-            Assert.Equal(0, download.SetFTPParameta());
-            Assert.Equal(0, download.GetLogFileList(0, ref list));
+            Assert.Equal(FtpOperationLib.FTP_OK, download.SetFTPParameta());
+            Assert.Equal(FtpOperationLib.FTP_OK, download.GetLogFileList(0, ref list));
             Assert.Equal(new[] { "/sd1/a.jpg:16", "/sd1/b.jpg:16" }, list.Select(f => f.FileName + ":" + f.FileSize).OrderBy(f => f));
 
             download.StartFTPDownload(new Collection<string> { "/sd1/a.jpg", "/sd1/b.jpg" }, this._out, false, false, null, 0);
@@ -185,7 +185,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
         {
             ICameraFtpDownload ftp = this.Download(Ftp, "wrong");
             var list = new List<FoFtpFileListInfoDisp>();
-            Assert.Equal(0, ftp.SetFTPParameta());
+            Assert.Equal(FtpOperationLib.FTP_OK, ftp.SetFTPParameta());
             Assert.Equal(FtpOperationLib.FTP_ERR_LOGIN, ftp.GetLogFileList(0, ref list));
 
             ICameraFtpDownload http = this.Download(Http, "wrong");
