@@ -21,7 +21,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
         private const string ExpiredCertificate =
             "MIIDcAIBAzCCAzYGCSqGSIb3DQEHAaCCAycEggMjMIIDHzCCAf8GCSqGSIb3DQEHBqCCAfAwggHsAgEAMIIB5QYJKoZIhvcNAQcBMBwGCiqGSIb3DQEMAQMwDgQIAmdmOy0DoC4CAggAgIIBuOab/UEDIs523ROL4ghZjrw6dTkRyPWW52MFdPQUb/AnvUq6Phf9CaQsoHpgfFngEnr8Q73YqCE7tLZgAUBWr4P8liXA9AdLIB7+wS8i/35A8swnm5ytb0FJq/4+QqsNDmp0yrlXzVm/4lKTDDkajpiapC9rBXpo/J0IdkjVwAmdQ/id0bncvqE4IFLsOntiiOf9ZIqwY1NfUup2dNPrtsbdA794GD01OHMtJKlVP2J+KjdxOz5aWLEu2gjKjNHyuXlLsGNEiwWiBAOPdutzdUZJuIDjpazEuVcoREs8VvEBy2lUXteibvxHSCqbxDSqI22bk7dqh3kzwQdD7iiKk9l0C/KcONxfRUT8j1wot1qgOs12FUjSltccZyYy4vF84F642TBNwjNNCsHsVsFKV2D1v5waA3y15uoXuk7H4V2cPylkYx1przUPwmyNALZOId2fEjTO+tjLowkM9SFB/9C0YgX+SNkCXRrjRSuTiN/ksg0iab5JRn7tq1SEC8fBBjF7G+p7iR7CBWTdmnDqlS/TTYfg/jCdntiRoT9ssJApgGrMBkoqhOWFOcogYafKFC2YaJgdza3PMIIBGAYJKoZIhvcNAQcBoIIBCQSCAQUwggEBMIH+BgsqhkiG9w0BDAoBAqCBtDCBsTAcBgoqhkiG9w0BDAEDMA4ECD6yiNnMXPnRAgIIAASBkEkyUG9WOfov/PM95O+gu07DvD+i2wNx7igVbc3EE1MZ4v/OQlyYGS4ayqTxvPn7xFhRdBVv/fnLOLPmiONZS/BGLNitUJNR/kMe6PC80fp6CUnkMinzaIPUx6dM6eP+kq0qqAQLcCh6vxfafNBn5lC/G0T/j9+UoXsaZ1OjbJHPf9SgVI7O4qjL2IvI9WvaBDE4MBEGCSqGSIb3DQEJFDEEHgIAdDAjBgkqhkiG9w0BCRUxFgQUt451PysmzvoPrDWf/B/27dr5RYMwMTAhMAkGBSsOAwIaBQAEFMaGRZppdphjkj593uG7A3OqIRMHBAgo2xtI7TJBKgICCAA=";
 
-        private static DeviceIdentity Recorder()
+        private static DeviceIdentity RecorderIdentity()
         {
             return new DeviceIdentity { Name = "WJ-NX400" };
         }
@@ -32,7 +32,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
             AsdbServer asdb = TestAsdb.Server;
             var events = new BlockingCollection<NetworkErrorEventArgs>();
             EventHandler<ErrorEventArgs> onError = (s, e) => events.Add((NetworkErrorEventArgs)e);
-            using (DeviceServer recorderDevice = TestDevices.Start(Recorder()))
+            using (DeviceServer recorderDevice = TestDevices.Start(RecorderIdentity()))
             using (DeviceServer cameraDevice = TestDevices.Start(new DeviceIdentity()))
             {
                 var recorder = new TestRecorder(701, recorderDevice);
@@ -101,8 +101,8 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
             EventHandler<ErrorEventArgs> onError = (s, e) => events.Add(e);
             var entered = new[] { new ManualResetEventSlim(), new ManualResetEventSlim() };
             var release = new[] { new ManualResetEventSlim(), new ManualResetEventSlim() };
-            using (DeviceServer device1 = TestDevices.Start(Recorder()))
-            using (DeviceServer device2 = TestDevices.Start(Recorder()))
+            using (DeviceServer device1 = TestDevices.Start(RecorderIdentity()))
+            using (DeviceServer device2 = TestDevices.Start(RecorderIdentity()))
             {
                 DeviceServer[] devices = { device1, device2 };
                 for (int i = 0; i < 2; i++)
@@ -149,7 +149,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common.Tests
         {
             using (DeviceServer server = device == "expired"
                 ? new DeviceServer(new DeviceIdentity(), ServeTlsOnce(new X509Certificate2(Convert.FromBase64String(ExpiredCertificate), "x")))
-                : TestDevices.Start(device == "WJ-NX400" ? Recorder() : new DeviceIdentity()))
+                : TestDevices.Start(device == "WJ-NX400" ? RecorderIdentity() : new DeviceIdentity()))
             {
                 IndependEquipment equipment = device == "WJ-NX400"
                     ? (IndependEquipment)new TestRecorder(731, server, password, ssl)
