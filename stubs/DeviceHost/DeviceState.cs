@@ -28,7 +28,7 @@ namespace DeviceHost
         public bool CryptMode { get; set; }
     }
 
-    /// <summary>Stream settings one change_stream_mode CGI set.</summary>
+    /// <summary>Stream settings one set_stream_mode CGI set.</summary>
     public class StreamMode
     {
         public int Priority { get; set; }
