@@ -589,15 +589,15 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
             this.HandleCreated += new EventHandler(EvVideo_HandleCreated);
 
             //プロトコル関連はすべてイベントで、処理していく。
-            base.evError += new EventHandler<ErrorArgs>(EvVideo_Error);//OK
+            base.evError += new EventHandler<ErrorArgs>(EvVideo_Error);
 
             //カメラからの受け取ったイベントで、処理していく。
-            base.evAlarm += new EventHandler<AlarmType>(EvVideo_Alarm);//OK
-            base.evDownloadStatus += new EventHandler<DownloadStatus>(EvVideo_DownloadStatus);//OK
-            base.evPlayStatus += new EventHandler<PlayStatusArgs>(EvVideo_PlayStatus);//OK
-            base.evRecordStatus += new EventHandler<ASM970.Lib.EvApi.RecordStatus>(EvVideo_RecordStatus);//OK
-            base.evSearchStatus += new EventHandler<SearchStatus>(EvVideo_SearchStatus);//OK
-            base.evFrameStatus += new EventHandler<FrameStatus>(EvVideo_FrameStatus);//OK
+            base.evAlarm += new EventHandler<AlarmType>(EvVideo_Alarm);
+            base.evDownloadStatus += new EventHandler<DownloadStatus>(EvVideo_DownloadStatus);
+            base.evPlayStatus += new EventHandler<PlayStatusArgs>(EvVideo_PlayStatus);
+            base.evRecordStatus += new EventHandler<ASM970.Lib.EvApi.RecordStatus>(EvVideo_RecordStatus);
+            base.evSearchStatus += new EventHandler<SearchStatus>(EvVideo_SearchStatus);
+            base.evFrameStatus += new EventHandler<FrameStatus>(EvVideo_FrameStatus);
 
             //エラー状態にすることをDelegate
             ThrowException = new ThrowExceptionDelegate(ThrowExceptionFunc);
