@@ -253,7 +253,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
 
             string recUID=string.Empty;
             //①対象レコーダーへRecUIDを取得するためログインCGIを実行
-            RecorderLogOnInfoData logon = (RecorderLogOnInfoData)CgiSender.Instance.CallCgi(conn, "garsaVikRec_Login_Cgi", CgiSender.GetRandomValue);
+            RecorderLogOnInfoData logon = (RecorderLogOnInfoData)CgiSender.Instance.CallCgi(conn, "iPRORec_Login_Cgi", CgiSender.GetRandomValue);
             if (logon.LoginResult == LogOnResult.Ok)
             {
                 recUID=logon.RecUID;
@@ -265,7 +265,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 GetInfoData ret = null;
                 try
                 {
-                    ret = (GetInfoData)ControlCgiSender.Instance.PostEquipmentCgiRet(conn, "garsaVikRec_Get_CamData_StringResponse_Cgi", recUID,plist, false);
+                    ret = (GetInfoData)ControlCgiSender.Instance.PostEquipmentCgiRet(conn, "iPRORec_Get_CamData_StringResponse_Cgi", recUID,plist, false);
                 }
                 catch (WebException ex)
                 {
@@ -274,7 +274,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
                 }
 
                 //③対象レコーダーへログアウトCGIを実行
-                CgiSender.Instance.CallCgi(conn, "garsaVikRec_Logout_Cgi", recUID, CgiSender.GetRandomValue);
+                CgiSender.Instance.CallCgi(conn, "iPRORec_Logout_Cgi", recUID, CgiSender.GetRandomValue);
 
                 return ret;
             }
