@@ -529,7 +529,7 @@ namespace Lorvolin.Bus.Asx.Logic.Equipments.Common
 			if (sdDlItemCol == null)
 			{
 				sdDlItemCol = new Collection<SDDlItem>();
-				SDDlItem sdDlItem = new SDDlItem((byte[])null);
+				SDDlItem sdDlItem = new SDDlItem(null);
 				sdDlItemCol.Add(sdDlItem);
 			}
 			return new SDDlData(result, sdDlItemCol, iErrorNo);
